@@ -1,0 +1,58 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Newtonsoft.Json.Linq;
+
+namespace NoiseWalker
+{
+    /// <summary>
+    /// Base for animation value generators. Instances are ordered by concrete type name, so sorting
+    /// groups them by kind rather than by setting.
+    /// </summary>
+    public abstract class StepFunction : IComparable<StepFunction>
+    {
+        public string sVariableName = string.Empty;
+        public abstract double Step(int iFrame, double dPreviousFrameValue);
+        public abstract void ReadSetting(JObject sJSON);
+        public abstract JObject ExportSetting();
+        public int CompareTo(StepFunction oOtherFunction) { return GetType().Name.CompareTo(oOtherFunction.GetType().Name); }
+        public static StepFunction[] GetAllStepFunction() { return ReflectiveEnumerator.GetEnumerableOfType<StepFunction>().ToArray(); }
+        /// <summary>
+        /// The type name match ignores case. An unknown name returns null instead of throwing.
+        /// </summary>
+        public static StepFunction GetStepFunctionByName(string sName)
+        {
+            foreach (StepFunction x in ReflectiveEnumerator.GetEnumerableOfType<StepFunction>().ToArray())
+                if (x.GetType().Name.ToLower() == sName.ToLower()) return x;
+            return null;
+        }
+        public static JArray ExportSettings(List<StepFunction> oaIF) {
+            JArray JA = new JArray();
+            foreach (StepFunction SF in oaIF) JA.Add(SF.ExportSetting());
+            return JA;
+        }
+        public static List<StepFunction> ReadSettings(JArray oJA)
+        {
+            List<StepFunction> oaStepFunction_Except = new List<StepFunction>();
+            foreach (JObject JO in oJA)
+            {
+                oaStepFunction_Except.Add(ReadSetting_Static(JO));
+            }
+            return oaStepFunction_Except;
+        }
+        /// <summary>
+        /// Reads "Name" to pick the concrete type and then lets that type read its own fields. An
+        /// entry with no name throws before any lookup.
+        /// </summary>
+        public static StepFunction ReadSetting_Static(JObject sJSON)
+        {
+            string sName = string.Empty;
+            sName = Utility.JSONGetFirstAvailableSetting(sJSON, "Name");
+            if (sName.Length == 0) { throw new Exception("StepFunction was asked to read a setting for an entry without a name."); }
+            StepFunction SF = GetStepFunctionByName(sName);
+            SF.ReadSetting(sJSON);
+            return SF;
+        }
+        public override string ToString() { return ExportSetting().ToString(); }
+    }
+}
