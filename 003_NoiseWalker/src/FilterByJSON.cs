@@ -1,6 +1,6 @@
 using System;
 using Newtonsoft.Json.Linq;
-using UtilityLorvelio;
+using UtilityAki;
 namespace NoiseWalker
 {
     public static class FilterByJSON
@@ -24,7 +24,7 @@ namespace NoiseWalker
         {
             // Convenience overload for callers holding JSON text; returns the updated object as
             // text.
-            JObject oJObject = JSONLorvelio.JSONTryParseJObject(sJSON);
+            JObject oJObject = JSONAki.JSONTryParseJObject(sJSON);
             return AddFilter(oJObject, oFilterType).ToString();
         }
 
@@ -63,13 +63,13 @@ namespace NoiseWalker
             JArray jaFilter = new JArray();
 
             // Creates the array on first use so the filter can be appended below.
-            if (oJObject["Filters"] == null)
-                oJObject["Filters"] = (JToken)jaFilter;
+            if (oJObject["Filter"] == null)
+                oJObject["Filter"] = (JToken)jaFilter;
 
-            jaFilter = JSONLorvelio.JSONTryParseJArray(oJObject["Filters"]);
+            jaFilter = JSONAki.JSONTryParseJArray(oJObject["Filter"]);
             // Stored by enum name, which GetFilterTypeByName reads back.
             jaFilter.Add((JToken)oFilterType.ToString());
-            oJObject["Filters"] = (JToken)jaFilter;
+            oJObject["Filter"] = (JToken)jaFilter;
             return oJObject;
         }
 
@@ -80,8 +80,7 @@ namespace NoiseWalker
         public static double GetNewValue(JObject oJFilter, double dPrev, double dAbove)
         {
             double dOutput = dPrev;
-            // Reads the key "Filter", while AddFilter writes "Filters".
-            foreach (JToken oFilter in JSONLorvelio.JSONTryParseJArray(oJFilter["Filter"]))
+            foreach (JToken oFilter in JSONAki.JSONTryParseJArray(oJFilter["Filter"]))
             {
                 switch (GetFilterTypeByName(oFilter.ToString()))
                 {
@@ -92,11 +91,11 @@ namespace NoiseWalker
                         break;
 
                     case FilterTypes.AddPrevious:
-                        dOutput = MathLorvelio.Clamp(dOutput + dPrev, 0d, 255d);
+                        dOutput = MathAki.Clamp(dOutput + dPrev, 0d, 255d);
                         break;
 
                     case FilterTypes.AddSelf:
-                        dOutput = MathLorvelio.Clamp(dOutput + dAbove, 0d, 255d);
+                        dOutput = MathAki.Clamp(dOutput + dAbove, 0d, 255d);
                         break;
 
                     case FilterTypes.Difference:

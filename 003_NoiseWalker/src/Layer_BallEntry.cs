@@ -46,7 +46,7 @@ namespace NoiseWalker
 
         public Layer_BallEntry()
         {
-            this.deleRender = new Layer.DelegateRender(this.Render);
+            this.deleRender = new DelegateRender(this.Render);
             this.enumAllows = Layer.FilterAllows.Any;
         }
 

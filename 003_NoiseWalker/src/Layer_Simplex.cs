@@ -1,7 +1,7 @@
 using Newtonsoft.Json.Linq;
 using System;
 using System.ComponentModel;
-using UtilityLorvelio;
+using UtilityAki;
 
 namespace NoiseWalker
 {
@@ -134,15 +134,15 @@ namespace NoiseWalker
 
             sTmp = NoiseWalker.Utility.JSONGetFirstAvailableSetting(oJObject, "iScaleX|ScaleX");
             if (sTmp.Length > 0)
-                iScaleX = (float)UtilityLorvelio.GetObject.DoubleValue(sTmp);
+                iScaleX = (float)GetObject.DoubleValue(sTmp);
 
             sTmp = NoiseWalker.Utility.JSONGetFirstAvailableSetting(oJObject, "iScaleY|ScaleY");
             if (sTmp.Length > 0)
-                iScaleY = (float)UtilityLorvelio.GetObject.DoubleValue(sTmp);
+                iScaleY = (float)GetObject.DoubleValue(sTmp);
 
             sTmp = NoiseWalker.Utility.JSONGetFirstAvailableSetting(oJObject, "iScaleZ|ScaleZ");
             if (sTmp.Length > 0)
-                iScaleZ = (float)UtilityLorvelio.GetObject.DoubleValue(sTmp);
+                iScaleZ = (float)GetObject.DoubleValue(sTmp);
 
             sTmp = NoiseWalker.Utility.JSONGetFirstAvailableSetting(oJObject, "iZ|Z");
             if (sTmp.Length > 0)
@@ -171,7 +171,7 @@ namespace NoiseWalker
             sTmp = NoiseWalker.Utility.JSONGetFirstAvailableSetting(oJObject, "StepFunction");
             if (sTmp.Length > 0)
             {
-                JArray oJArray = UtilityLorvelio.JSONLorvelio.JSONParseJArray(sTmp);
+                JArray oJArray = JSONAki.JSONParseJArray(sTmp);
                 oaStepFunction = StepFunction.ReadSettings(oJArray);
             }
         }
@@ -239,40 +239,40 @@ namespace NoiseWalker
                 switch (oStep.sVariableName)
                 {
                     case "iHeightTimes":
-                        this.iHeightTimes = (byte)MathLorvelio.Clamp(MathLorvelio.RoundToInt(oStep.Step(iFrame, iHeightTimes)), 0, 255);
+                        this.iHeightTimes = (byte)MathAki.Clamp(MathAki.RoundToInt(oStep.Step(iFrame, iHeightTimes)), 0, 255);
                         break;
                     case "iHeightPlus":
-                        this.iHeightPlus = (byte)MathLorvelio.Clamp(MathLorvelio.RoundToInt(oStep.Step(iFrame, iHeightPlus)), 0, 255);
+                        this.iHeightPlus = (byte)MathAki.Clamp(MathAki.RoundToInt(oStep.Step(iFrame, iHeightPlus)), 0, 255);
                         break;
                     case "iOffsetX":
-                        this.iOffsetX = MathLorvelio.RoundToInt(oStep.Step(iFrame, iOffsetX));
+                        this.iOffsetX = MathAki.RoundToInt(oStep.Step(iFrame, iOffsetX));
                         break;
                     case "iOffsetY":
-                        this.iOffsetY = MathLorvelio.RoundToInt(oStep.Step(iFrame, iOffsetY));
+                        this.iOffsetY = MathAki.RoundToInt(oStep.Step(iFrame, iOffsetY));
                         break;
                     case "iScaleX":
                         // The result is rounded to a whole number, so fractional scales are lost
                         // here. If the step gives zero, the setter ignores it and keeps the
                         // previous scale.
-                        this.iScaleX = MathLorvelio.RoundToInt(oStep.Step(iFrame, iScaleX));
+                        this.iScaleX = MathAki.RoundToInt(oStep.Step(iFrame, iScaleX));
                         break;
                     case "iScaleY":
-                        this.iScaleY = MathLorvelio.RoundToInt(oStep.Step(iFrame, iScaleY));
+                        this.iScaleY = MathAki.RoundToInt(oStep.Step(iFrame, iScaleY));
                         break;
                     case "iScaleZ":
-                        this.iScaleZ = MathLorvelio.RoundToInt(oStep.Step(iFrame, iScaleZ));
+                        this.iScaleZ = MathAki.RoundToInt(oStep.Step(iFrame, iScaleZ));
                         break;
                     case "iZ":
-                        this.iZ = MathLorvelio.RoundToInt(oStep.Step(iFrame, iZ));
+                        this.iZ = MathAki.RoundToInt(oStep.Step(iFrame, iZ));
                         break;
                     case "iMax":
-                        this.iMax = MathLorvelio.RoundToInt(oStep.Step(iFrame, iMax));
+                        this.iMax = MathAki.RoundToInt(oStep.Step(iFrame, iMax));
                         break;
                     case "iMin":
-                        this.iMin = MathLorvelio.RoundToInt(oStep.Step(iFrame, iMin));
+                        this.iMin = MathAki.RoundToInt(oStep.Step(iFrame, iMin));
                         break;
                     case "iSeed":
-                        this.iSeed = MathLorvelio.RoundToInt(oStep.Step(iFrame, iSeed));
+                        this.iSeed = MathAki.RoundToInt(oStep.Step(iFrame, iSeed));
                         break;
                     default:
                         throw new Exception("Layer_Simplex:AnimationFrameStep was asked to Step an unknown value type.");

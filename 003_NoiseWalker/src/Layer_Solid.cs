@@ -1,6 +1,6 @@
 using System;
 using Newtonsoft.Json.Linq;
-using UtilityLorvelio;
+using UtilityAki;
 
 namespace NoiseWalker
 {
@@ -18,7 +18,7 @@ namespace NoiseWalker
 			if (strValue.Length > 0) iValue = Utility.Setting_WallWordsToValue(strValue);
 			strValue = Utility.JSONGetFirstAvailableSetting(oJObject, "StepFunction");
 			if (strValue.Length > 0) {
-				JArray jaSettings = JSONLorvelio.JSONParseJArray(strValue);
+				JArray jaSettings = JSONAki.JSONParseJArray(strValue);
 				oaStepFunction = StepFunction.ReadSettings(jaSettings);
 			}
 		}
@@ -51,7 +51,7 @@ namespace NoiseWalker
 			foreach (StepFunction oFunction in oaStepFunction) {
 				switch (oFunction.sVariableName) {
 					case "iValue":
-						iValue = MathLorvelio.RoundToInt(oFunction.Step(iFrame, iValue));
+						iValue = MathAki.RoundToInt(oFunction.Step(iFrame, iValue));
 						break;
 					default:
 						throw (new Exception("Layer_Solid:AnimationFrameStep was asked to Step an unknown value type."));

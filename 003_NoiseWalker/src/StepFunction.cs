@@ -12,7 +12,7 @@ namespace NoiseWalker
     public abstract class StepFunction : IComparable<StepFunction>
     {
         public string sVariableName = string.Empty;
-        public abstract double Step(int iFrame, double dPreviousFrameValue);
+        public abstract double Step(int iFrame, double dPreviousFrameValue = 0);
         public abstract void ReadSetting(JObject sJSON);
         public abstract JObject ExportSetting();
         public int CompareTo(StepFunction oOtherFunction) { return GetType().Name.CompareTo(oOtherFunction.GetType().Name); }

@@ -40,7 +40,7 @@ namespace NoiseWalker
         public override void ReadSetting(JObject sJSON)
         {
             string s = string.Empty;
-            s = Utility.JSONGetFirstAvailableSetting(sJSON, "dSlope|Slope"); if (s.Length != 0) dSlope = Utility.GetObjectIntValue(s);
+            s = Utility.JSONGetFirstAvailableSetting(sJSON, "dSlope|Slope"); if (s.Length != 0) dSlope = Utility.GetObjectDoubleValue(s);
             s = Utility.JSONGetFirstAvailableSetting(sJSON, "iOffset|Offset"); if (s.Length != 0) iOffset = Utility.GetObjectIntValue(s);
         }
         public override JObject ExportSetting()

@@ -55,9 +55,9 @@ namespace NoiseWalker
             s = Utility.JSONGetFirstAvailableSetting(sJSON, "iCycleDuration|CycleDuration");
             if (s.Length != 0) iCycleDuration = Utility.GetObjectIntValue(s);
             s = Utility.JSONGetFirstAvailableSetting(sJSON, "dAmplitude|Amplitude");
-            if (s.Length != 0) dAmplitude = Utility.GetObjectIntValue(s);
+            if (s.Length != 0) dAmplitude = Utility.GetObjectDoubleValue(s);
             s = Utility.JSONGetFirstAvailableSetting(sJSON, "dAmplitudeOffset|AmplitudeOffset");
-            if (s.Length != 0) dAmplitudeOffset = Utility.GetObjectIntValue(s);
+            if (s.Length != 0) dAmplitudeOffset = Utility.GetObjectDoubleValue(s);
             s = Utility.JSONGetFirstAvailableSetting(sJSON, "sVariableName|VariableName");
             if (s.Length != 0) sVariableName = Utility.GetObjectStringValue(s);
         }

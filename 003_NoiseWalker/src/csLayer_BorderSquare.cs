@@ -55,7 +55,7 @@ namespace NoiseWalker
 
         public Layer_BorderSquare()
         {
-            this.deleRender = new Layer.DelegateRender(this.Render);
+            this.deleRender = new DelegateRender(this.Render);
             this.iWidth = 256;
             this.iHeight = 256;
             this.fBorderSolid = 0.01d;
