@@ -28,6 +28,7 @@ namespace NoiseWalker
         public int iMax { get; set; }
         public int iMin { get; set; }
         public enum Direction { x, y }
+        [System.ComponentModel.TypeConverter(typeof(DirectionConverter))]
         public Direction eDirection { get; set; }
         public int iSeed { get; set; }
 

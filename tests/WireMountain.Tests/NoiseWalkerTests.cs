@@ -273,6 +273,7 @@ namespace WireMountain.Tests
         [InlineData(typeof(Layer_BorderSquare), "enumBorder", "SquareOpen")]
         [InlineData(typeof(Layer_BorderSquare), "enumBorderWidth", "Narrowest")]
         [InlineData(typeof(Layer_ColorLimit), "eStyleAbove", "SolidValue")]
+        [InlineData(typeof(Layer_1DPerlin), "eDirection", "y")]
         public void N8_PropertyGridConvertersShowAndReadEnumNames(Type tLayer, string sProperty, string sName)
         {
             PropertyDescriptor oProperty = TypeDescriptor.GetProperties(tLayer)[sProperty];
