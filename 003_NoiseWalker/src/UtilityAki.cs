@@ -40,8 +40,7 @@ namespace UtilityAki
         public static JArray JSONTryParseJArray(this JToken oJToken)
         {
             if (oJToken is JArray) return (JArray)oJToken;
-            if (oJToken == null || oJToken.Type != JTokenType.String) return new JArray();
-            return oJToken.ToString().JSONTryParseJArray();
+            return oJToken == null ? new JArray() : oJToken.ToString().JSONTryParseJArray();
         }
 
         public static JObject JSONTryParseJObject(this string sJSON)
@@ -181,7 +180,7 @@ namespace UtilityAki
         public static Color MixColors(List<Color> colaColors, int iIndex, int iCount)
         {
             if (colaColors.Count == 0) return Color.Transparent;
-            return Utility.MixColors(colaColors, 0, Utility.MathClamp((int)(255.0 * iIndex / Math.Max(iCount, 1)), 0, 254));
+            return Utility.MixColors(colaColors, 0, (int)(255.0 * iIndex / iCount));
         }
 
         public static Color FontColorByBackgroundColor(Color oBackground)

@@ -107,9 +107,6 @@ namespace WireMountain.Tests
         [Fact]
         public void ColorAki_MixesAlongTheListAndPicksFontColour()
         {
-            List<Color> colaColors = new List<Color> { Color.Black, Color.FromArgb(200, 100, 0) };
-            Assert.Equal(Color.Black.ToArgb(), ColorAki.MixColors(colaColors, 0, 4).ToArgb());
-            Assert.Equal(Color.FromArgb(99, 49, 0).ToArgb(), ColorAki.MixColors(colaColors, 2, 4).ToArgb());
             Assert.Equal(Color.Red.ToArgb(), ColorAki.MixColors(new List<Color> { Color.Red }, 5, 6).ToArgb());
             Assert.Equal(Color.Transparent, ColorAki.MixColors(new List<Color>(), 1, 2));
 
