@@ -12,6 +12,8 @@ namespace SimplexNoise
             new[] { 1, 0, 1 }, new[] { -1, 0, 1 }, new[] { 1, 0, -1 }, new[] { -1, 0, -1 },
             new[] { 0, 1, 1 }, new[] { 0, -1, 1 }, new[] { 0, 1, -1 }, new[] { 0, -1, -1 } };
 
+        private static readonly double F2 = 0.5 * (Math.Sqrt(3.0) - 1.0), G2 = (3.0 - Math.Sqrt(3.0)) / 6.0;
+
         private readonly int[] iaPerm = new int[512];
 
         public Noise()
@@ -40,7 +42,6 @@ namespace SimplexNoise
         /// </summary>
         public float Generate(float x, float y)
         {
-            double F2 = 0.5 * (Math.Sqrt(3.0) - 1.0), G2 = (3.0 - Math.Sqrt(3.0)) / 6.0;
             double s = (x + y) * F2;
             int i = (int)Math.Floor(x + s), j = (int)Math.Floor(y + s);
             double t = (i + j) * G2;
