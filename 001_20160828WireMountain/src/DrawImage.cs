@@ -20,12 +20,13 @@ namespace _2016._08._28.WireMountain
             bmp = new Bitmap (iCellWidth * iDrawScale, iCellHeight * iDrawScale);
             g = Graphics.FromImage (bmp);
             // Paints the whole canvas with the background colour, which is light grey when none is
-            // given. The corners use size minus one because pixel indices run from 0 to size-1.
+            // given. The corners lie on the far edges, as in DrawCell, so the last column and row
+            // are covered too.
             g.FillPolygon (new SolidBrush (colorBackground.Value), new Point[] {
                 new Point (0, 0),
-                new Point (0, iCellHeight * iDrawScale - 1),
-                new Point (iCellWidth * iDrawScale - 1, iCellHeight * iDrawScale - 1),
-                new Point (iCellWidth * iDrawScale - 1, 0)
+                new Point (0, iCellHeight * iDrawScale),
+                new Point (iCellWidth * iDrawScale, iCellHeight * iDrawScale),
+                new Point (iCellWidth * iDrawScale, 0)
             });
         }
         /// <summary>
@@ -62,12 +63,12 @@ namespace _2016._08._28.WireMountain
             });
         }
         /// <summary>
-        /// Takes inclusive bounds. x1 = x2 = 5 gives a rectangle of width 1, so the column is
-        /// filled from y1 down through y2.
+        /// Takes inclusive bounds. x1 = x2 = 5 gives a rectangle of width 0, which the Rectangle
+        /// overload fills as one column, from y1 down through y2.
         /// </summary>
         public void FillPolygon (int x1, int x2, int y1, int y2, Color oColor) 
         {
-            FillPolygon (new Rectangle (x1, y1, x2 - x1 + 1, y2 - y1 + 1), oColor);
+            FillPolygon (new Rectangle (x1, y1, x2 - x1, y2 - y1), oColor);
         }
         public Bitmap bmp;
         public Graphics g;

@@ -131,19 +131,21 @@ namespace _2016._08._28.WireMountain
                 ((StepFunction_Slope) oSF_RowDistance).dSlope = 20;
                 ((StepFunction_Slope) oSF_RowDistance).iOffset = 0;
             }
-            if (oSF_MetaMagnitude == null) {
-                oSF_MetaMagnitude = new StepFunction_Wave ();
-                ((StepFunction_Wave) oSF_MetaMagnitude).dAmplitude = 200;
-                ((StepFunction_Wave) oSF_MetaMagnitude).dAmplitudeOffset = 0;
-                ((StepFunction_Wave) oSF_MetaMagnitude).iCycleDuration = iRows;
-                ((StepFunction_Wave) oSF_MetaMagnitude).iFrameOffset = 0;
-            }
             if (oSF_WaveMagnitude == null) {
                 oSF_WaveMagnitude = new StepFunction_Wave ();
                 ((StepFunction_Wave) oSF_WaveMagnitude).dAmplitude = 200;
                 ((StepFunction_Wave) oSF_WaveMagnitude).dAmplitudeOffset = 0;
                 ((StepFunction_Wave) oSF_WaveMagnitude).iCycleDuration = iImageWidth;
                 ((StepFunction_Wave) oSF_WaveMagnitude).iFrameOffset = 0;
+            }
+            if (oSF_MetaMagnitude == null) {
+                oSF_MetaMagnitude = new StepFunction_Wave ();
+                ((StepFunction_Wave) oSF_MetaMagnitude).dAmplitude = 200;
+                ((StepFunction_Wave) oSF_MetaMagnitude).dAmplitudeOffset = 0;
+                ((StepFunction_Wave) oSF_MetaMagnitude).iCycleDuration = iRows;
+                ((StepFunction_Wave) oSF_MetaMagnitude).iFrameOffset = 0;
+                // Linked to the row wave's type as ImportSettings does, so GenerateImage applies it.
+                oSF_MetaMagnitude.sVariableName = oSF_WaveMagnitude.GetType ().ToString ();
             }
             oJOExport = new JObject ();
             oJOExport.Add ("Debug", bDebug);
@@ -199,6 +201,8 @@ namespace _2016._08._28.WireMountain
                     CallBack.Invoke (iRow, 0);
                     sw_Callback.Restart ();
                 }
+                // A newer render may have told this one to stop, for example during the callback.
+                if (_bEndRender) break;
                 // Each row uses seed + row, so ridges differ from row to row but repeat for the
                 // same seed.
                 oNoise.SetSeed (iNoise_Seed + iRow);

@@ -85,6 +85,11 @@ namespace WireMountain.Tests
             JObject joDefault = new Engine().ExportSettings();
             Assert.Equal(20, (double)joDefault["RowDistance"]["dSlope"]);
             Assert.Equal(600, (int)joDefault["RowWave"]["iCycleDuration"]);
+
+            // A fresh engine's default meta wave drives its rows as its clone's does.
+            Engine oFresh = new Engine { iImageWidth = 120, iImageHeight = 100, iFirstWaveDepth = 30 };
+            oClone = oFresh.Clone();
+            Assert.True(SameBitmap(Render(oFresh, 0, 0), Render(oClone, 0, 0)));
         }
 
         [Fact]
@@ -121,6 +126,27 @@ namespace WireMountain.Tests
                     Directory.GetFiles(".", "Waves_*.png").Select(s => s.Substring(s.IndexOf("_row_"))).OrderBy(s => s));
             }
             finally { Environment.CurrentDirectory = sStartFolder; }
+        }
+
+        [Fact]
+        public void E3_EndRenderStopsBeforeTheNextRow()
+        {
+            Engine oEngine = Import(sSettings);
+            oEngine.CallBack = (iRow, iX) => { if (iRow == 2) oEngine.bEndRender = true; };
+            Bitmap bmp = Render(oEngine, 0, 3);
+            Assert.False(oEngine.isRendering);
+            Assert.Equal(Color.White.ToArgb(), bmp.GetPixel(0, 45).ToArgb());
+            Assert.Equal(Color.FromArgb(192, 0, 63).ToArgb(), bmp.GetPixel(0, 60).ToArgb());
+        }
+
+        [Fact]
+        public void E3_CanvasStartsAsBackgroundAndFillsInclusiveBounds()
+        {
+            DrawImage oImage = new DrawImage(10, 8, 1, Color.Navy);
+            oImage.FillPolygon(6, 6, 1, 4, Color.Red);
+            for (int x = 0; x < 10; x++)
+                for (int y = 0; y < 8; y++)
+                    Assert.Equal((x == 6 && y >= 1 && y <= 4 ? Color.Red : Color.Navy).ToArgb(), oImage.bmp.GetPixel(x, y).ToArgb());
         }
     }
 }
