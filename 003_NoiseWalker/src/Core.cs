@@ -278,7 +278,7 @@ namespace NoiseWalker {
 
                                     if (rp.isTransparent == true)
                                         continue;
-                                brush = new SolidBrush(Utility.PickColor(colaOverlay, rp.iValue, iTransparentDown, 255, bMixColorsBackward));
+                                brush = new SolidBrush(Utility.PickColor(colaOverlay, rp.iValue, iTransparentDown, iSolidUp, bMixColorsBackward));
                                 gaResult[iCurrentLayer].FillRectangle(brush, BrushPixel(xMathScale, yMathScale, MirrorType.Normal));
                                 if ((enumMirror == MirrorType.MirrorHorizonal) || (enumMirror == MirrorType.MirrorBoth))
                                     gaResult[iCurrentLayer].FillRectangle(brush, BrushPixel(xMathScale, yMathScale, MirrorType.MirrorHorizonal));
@@ -298,7 +298,7 @@ namespace NoiseWalker {
                             continue;
                         iCurrentLayer = 0;
 
-                        brush = new SolidBrush(Utility.PickColor(colaOverlay, rp.iValue, iTransparentDown, 255, bMixColorsBackward));
+                        brush = new SolidBrush(Utility.PickColor(colaOverlay, rp.iValue, iTransparentDown, iSolidUp, bMixColorsBackward));
                         gaResult[iCurrentLayer].FillRectangle(brush, BrushPixel(xMathScale, yMathScale, MirrorType.Normal));
                         if ((enumMirror == MirrorType.MirrorHorizonal) || (enumMirror == MirrorType.MirrorBoth))
                             gaResult[iCurrentLayer].FillRectangle(brush, BrushPixel(xMathScale, yMathScale, MirrorType.MirrorHorizonal));
@@ -365,6 +365,7 @@ namespace NoiseWalker {
                     oSubCore.colaOverlay = colaOverlay;
                     oSubCore.enumLayerDraw = LayerDraw.FinalResult;
                     oSubCore.enumMirror = enumMirror;
+                    oSubCore.bMixColorsBackward = bMixColorsBackward;
                     // Backing fields are copied directly, so the sub-core keeps the exact size and
                     // scale that were validated above.
                     oSubCore._iGenerateScale = _iGenerateScale;
@@ -618,75 +619,80 @@ namespace NoiseWalker {
             }
 
             JArray oaLayers = new JArray();
-            Newtonsoft.Json.Linq.JObject oJOLayer;
             foreach (Layer oLayer in oaLayer)
-            {
-                oJOLayer = new Newtonsoft.Json.Linq.JObject();
-                // The layer's own settings come first. The shared filter fields are added to the
-                // same object afterwards.
-                oJOLayer = oLayer.ExportSetting();
-                switch (oLayer.enumAllows)
-                {
-                    case Layer.FilterAllows.Any:
-                        oJOLayer.Add("enumAllows", "any");
-                        break;
-                    case Layer.FilterAllows.Darken:
-                        oJOLayer.Add("enumAllows", "darken");
-                        break;
-                    case Layer.FilterAllows.Lighten:
-                        oJOLayer.Add("enumAllows", "lighten");
-                        break;
-                }
-
-                switch (oLayer.enumFilter)
-                {
-                    case Layer.Filter.Difference:
-                        oJOLayer.Add("enumFilter", "difference");
-                        break;
-                    case Layer.Filter.DifferenceNegitive:
-                        oJOLayer.Add("enumFilter", "differencenegitive");
-                        break;
-                    case Layer.Filter.Multiply:
-                        oJOLayer.Add("enumFilter", "multiply");
-                        break;
-                    case Layer.Filter.MultiplyPlusPrev:
-                        oJOLayer.Add("enumFilter", "multiplyplusprev");
-                        break;
-                    case Layer.Filter.MultiplyPlusPrevThenSqrt:
-                        oJOLayer.Add("enumFilter", "multiplyplusprevthensqrt");
-                        break;
-                    case Layer.Filter.MultiplyPlusSelf:
-                        oJOLayer.Add("enumFilter", "multiplyplusself");
-                        break;
-                    case Layer.Filter.MultiplyPlusSelfThenSqrt:
-                        oJOLayer.Add("enumFilter", "multiplyplusselfthensqrt");
-                        break;
-                    case Layer.Filter.MultiplyThenSqrt:
-                        oJOLayer.Add("enumFilter", "multiplythensqrt");
-                        break;
-                    case Layer.Filter.Opaque:
-                        oJOLayer.Add("enumFilter", "opaque");
-                        break;
-                    case Layer.Filter.Sum:
-                        oJOLayer.Add("enumFilter", "sum");
-                        break;
-                    case Layer.Filter.FilterByJSON:
-                        oJOLayer.Add("enumFilter", "filterbyjson");
-                        break;
-                    default:
-                        // Every Filter value must have a case here, otherwise export throws.
-                        throw new Exception("Core.ExportSettings doesn't reconize a provided Filter.");
-                }
-                if (oLayer.enumFilter == Layer.Filter.FilterByJSON)
-                    oJOLayer.Add("FilterByJSON", oLayer.oJOFilterByJSON);
-
-                oJOLayer.Add("iCapLayerDeviation", (int)oLayer.iCapLayerDeviation);
-
-                oaLayers.Add(oJOLayer);
-            }
+                oaLayers.Add(ExportLayer(oLayer));
             oJObject.Add("Layers", oaLayers);
             Debug.Log(DebugLevel.Detailed, "Core.ExportSettings", Debug.DebugInfo.Finish);
             return oJObject;
+        }
+        /// <summary>
+        /// One layer's settings with the shared filter fields that LayersFromJSON reads back.
+        /// Layer_MultiLayer exports its children through this too.
+        /// </summary>
+        public static Newtonsoft.Json.Linq.JObject ExportLayer(Layer oLayer)
+        {
+            Newtonsoft.Json.Linq.JObject oJOLayer = new Newtonsoft.Json.Linq.JObject();
+            // The layer's own settings come first. The shared filter fields are added to the
+            // same object afterwards.
+            oJOLayer = oLayer.ExportSetting();
+            switch (oLayer.enumAllows)
+            {
+                case Layer.FilterAllows.Any:
+                    oJOLayer.Add("enumAllows", "any");
+                    break;
+                case Layer.FilterAllows.Darken:
+                    oJOLayer.Add("enumAllows", "darken");
+                    break;
+                case Layer.FilterAllows.Lighten:
+                    oJOLayer.Add("enumAllows", "lighten");
+                    break;
+            }
+
+            switch (oLayer.enumFilter)
+            {
+                case Layer.Filter.Difference:
+                    oJOLayer.Add("enumFilter", "difference");
+                    break;
+                case Layer.Filter.DifferenceNegitive:
+                    oJOLayer.Add("enumFilter", "differencenegitive");
+                    break;
+                case Layer.Filter.Multiply:
+                    oJOLayer.Add("enumFilter", "multiply");
+                    break;
+                case Layer.Filter.MultiplyPlusPrev:
+                    oJOLayer.Add("enumFilter", "multiplyplusprev");
+                    break;
+                case Layer.Filter.MultiplyPlusPrevThenSqrt:
+                    oJOLayer.Add("enumFilter", "multiplyplusprevthensqrt");
+                    break;
+                case Layer.Filter.MultiplyPlusSelf:
+                    oJOLayer.Add("enumFilter", "multiplyplusself");
+                    break;
+                case Layer.Filter.MultiplyPlusSelfThenSqrt:
+                    oJOLayer.Add("enumFilter", "multiplyplusselfthensqrt");
+                    break;
+                case Layer.Filter.MultiplyThenSqrt:
+                    oJOLayer.Add("enumFilter", "multiplythensqrt");
+                    break;
+                case Layer.Filter.Opaque:
+                    oJOLayer.Add("enumFilter", "opaque");
+                    break;
+                case Layer.Filter.Sum:
+                    oJOLayer.Add("enumFilter", "sum");
+                    break;
+                case Layer.Filter.FilterByJSON:
+                    oJOLayer.Add("enumFilter", "filterbyjson");
+                    break;
+                default:
+                    // Every Filter value must have a case here, otherwise export throws.
+                    throw new Exception("Core.ExportSettings doesn't reconize a provided Filter.");
+            }
+            if (oLayer.enumFilter == Layer.Filter.FilterByJSON)
+                oJOLayer.Add("FilterByJSON", oLayer.oJOFilterByJSON);
+
+            oJOLayer.Add("iCapLayerDeviation", (int)oLayer.iCapLayerDeviation);
+
+            return oJOLayer;
         }
         /// <summary>
         /// The object must hold a "Layers" array. Each entry's name picks the layer type before its

@@ -31,7 +31,7 @@ namespace NoiseWalker
 			JArray oLayers = new JArray();
 			oReturn.Add("name", "layer_multilayer");
 			foreach (Layer oLayer in oaLayer) {
-				oLayers.Add(oLayer.ExportSetting());
+				oLayers.Add(Core.ExportLayer(oLayer));
 			}
 			oReturn.Add("Layers", oLayers);
 			return oReturn;

@@ -200,8 +200,8 @@ namespace NoiseWalker
         {
             int iNoise;
             // With the default values of 127 for both height settings, noise in the range -1 to 1
-            // gives results from 0 to 254. iOffsetX and iOffsetY are not used here.
-            iNoise = (int)(oNoise.Generate(oPoint.iX / iScaleX, oPoint.iY / iScaleY, _iZScaled) * iHeightTimes + iHeightPlus);
+            // gives results from 0 to 254. The offsets shift the noise as in Layer_1DPerlin.
+            iNoise = (int)(oNoise.Generate((oPoint.iX - iOffsetX) / iScaleX, (oPoint.iY - iOffsetY) / iScaleY, _iZScaled) * iHeightTimes + iHeightPlus);
             // Rescales the 0 to 255 noise into the iMin to iMax range. With iMin 50 and iMax 150,
             // dMinMaxSpace is 100/255, so a noise value of 255 becomes 150 and 0 becomes 50. This
             // depends on dMinMaxSpace from Prepare.

@@ -42,6 +42,7 @@ namespace NoiseWalker
             string s = string.Empty;
             s = Utility.JSONGetFirstAvailableSetting(sJSON, "dSlope|Slope"); if (s.Length != 0) dSlope = Utility.GetObjectDoubleValue(s);
             s = Utility.JSONGetFirstAvailableSetting(sJSON, "iOffset|Offset"); if (s.Length != 0) iOffset = Utility.GetObjectIntValue(s);
+            s = Utility.JSONGetFirstAvailableSetting(sJSON, "sVariableName|VariableName"); if (s.Length != 0) sVariableName = Utility.GetObjectStringValue(s);
         }
         public override JObject ExportSetting()
         {
@@ -49,6 +50,7 @@ namespace NoiseWalker
             JO.Add("name", GetType().Name);
             JO.Add("dSlope", (double)dSlope);
             JO.Add("iOffset", iOffset);
+            JO.Add("VariableName", sVariableName);
             return JO;
         }
     }

@@ -63,6 +63,8 @@ namespace NoiseWalker
             if (s.Length != 0) dAmplitude = Utility.GetObjectDoubleValue(s);
             s = Utility.JSONGetFirstAvailableSetting(sJSON, "dAmplitudeOffset|AmplitudeOffset");
             if (s.Length != 0) dAmplitudeOffset = Utility.GetObjectDoubleValue(s);
+            s = Utility.JSONGetFirstAvailableSetting(sJSON, "sVariableName|VariableName");
+            if (s.Length != 0) sVariableName = Utility.GetObjectStringValue(s);
         }
         public override JObject ExportSetting()
         {
@@ -72,6 +74,7 @@ namespace NoiseWalker
             JO.Add("iCycleDuration", iCycleDuration);
             JO.Add("dAmplitude", (double)dAmplitude);
             JO.Add("dAmplitudeOffset", (double)dAmplitudeOffset);
+            JO.Add("VariableName", sVariableName);
             return JO;
         }
     }

@@ -87,6 +87,15 @@ namespace WireMountain.Tests
         }
 
         [Fact]
+        public void N1_SimplexOffsetsShiftTheNoise()
+        {
+            const string sSimplex = "{\"name\": \"layer_simplex\", \"iSeed\": 9, \"iScaleX\": 8, \"iScaleY\": 8";
+            Bitmap bmp = Render(sSimplex + "}").bmpaResult[0];
+            Bitmap bmpShifted = Render(sSimplex + ", \"iOffsetX\": 10, \"iOffsetY\": 5}").bmpaResult[0];
+            Assert.True(Enumerable.Range(0, 50).All(i => bmpShifted.GetPixel(i + 10, i / 2 + 5) == bmp.GetPixel(i, i / 2)));
+        }
+
+        [Fact]
         public void N1_ExampleWritesOneImagePerLayerButTheLast()
         {
             string sSettings = Path.Combine(sFolder, "example.json"), sBase = Path.Combine(sFolder, "example");
@@ -134,7 +143,13 @@ namespace WireMountain.Tests
 
             bmp = Render(sTwoGradiants, "\"iTransparentDown\": 100, ").bmpaResult[0];
             Assert.Equal(new[] { 0, 255 }, new int[] { bmp.GetPixel(8, 8).A, bmp.GetPixel(56, 56).A });
-            Assert.InRange(Value(Render(sTwoGradiants, "\"Wicked\": true, ").bmpaResult[0], 8, 8), 182, 183);
+            int iBackward = Value(Render(sTwoGradiants, "\"Wicked\": true, ").bmpaResult[0], 8, 8);
+            Assert.InRange(iBackward, 182, 183);
+            Assert.Equal(iBackward, Value(Render(sTwoGradiants, "\"Wicked\": true, \"saveFrequency\": \"eachalone\", ").bmpaResult[0], 8, 8));
+
+            // Values from iSolidUp up take the last overlay colour; those below are spread over the list.
+            bmp = Render(sTwoGradiants, "\"iSolidUp\": 128, ").bmpaResult[0];
+            Assert.Equal(new[] { 143, 255 }, new[] { Value(bmp, 8, 8), Value(bmp, 40, 8) });
         }
 
         [Fact]
@@ -201,6 +216,15 @@ namespace WireMountain.Tests
 
             oLayer.oaStepFunction[0].sVariableName = "iOther";
             Assert.ThrowsAny<Exception>(() => oLayer.AnimationFrameStep(1));
+
+            // Slope and TriangularWave drive a layer too, and their export keeps the name they drive.
+            foreach (Tuple<string, int> oCase in new[] { Tuple.Create("StepFunction_Slope\", \"dSlope\": 5", 60), Tuple.Create("StepFunction_TriangularWave\", \"dAmplitude\": 10", 10) })
+            {
+                oLayer.ReadSetting(JObject.Parse("{ \"iValue\": 20, \"StepFunction\": [{ \"name\": \"" + oCase.Item1 + ", \"VariableName\": \"iValue\" }] }"));
+                oCopy.ReadSetting(oLayer.ExportSetting());
+                oCopy.AnimationFrameStep(12);
+                Assert.Equal(oCase.Item2, oCopy.iValue);
+            }
         }
 
         [Fact]
@@ -214,7 +238,7 @@ namespace WireMountain.Tests
                 "{\"name\": \"layer_bordersquare\", \"enumBorderWidth\": \"widest\", \"enumBorder\": \"squareopen\"}, {\"name\": \"layer_ballentry\", \"bClearFront\": false}, " +
                 "{\"name\": \"layer_colorlimit\", \"eStyleAbove\": \"zero\", \"eStyleBelow\": \"transparent\"}, {\"name\": \"layer_solid\", \"iValue\": 9, \"enumFilter\": \"differencenegitive\"}, " +
                 "{\"name\": \"layer_fromimage\", \"sImageFile\": \"a.png\", \"sImageFileDark\": \"b.png\", \"Access\": \"bitmapvariable\", \"Wall\": \"grey16mod\", \"fStretchRatioX\": 2.5}, " +
-                "{\"name\": \"layer_multilayer\", \"Layers\": [{\"name\": \"layer_solid\"}]}, {\"name\": \"layer_openareabase\", \"iAir\": \"wall\", \"iSeed\": 8}",
+                "{\"name\": \"layer_multilayer\", \"Layers\": [{\"name\": \"layer_solid\"}, {\"name\": \"layer_solid\", \"enumFilter\": \"multiply\", \"Allows\": \"darken\", \"MaxDeviation\": 80}]}, {\"name\": \"layer_openareabase\", \"iAir\": \"wall\", \"iSeed\": 8}",
                 "\"Debug\": true, \"Wicked\": true, \"scale\": 2, \"iTransparentDown\": 12, \"iSolidUp\": 200, \"mirror\": \"vertical\", \"enumLayerDraw\": \"eachlayeralone\", \"colaOverlay\": [\"Red\", \"#123456\"], ");
             JObject joExport = oCore.ExportSettings();
             Assert.Equal(new[] { "Red", "#123456" }, joExport["colaOverlay"].Select(j => (string)j));
@@ -222,6 +246,8 @@ namespace WireMountain.Tests
             Assert.Equal(0.5, (double)joExport["Layers"][0]["StepFunction"][0]["dSlope"]);
             Core oClone = oCore.Clone();
             Assert.True(JToken.DeepEquals(joExport, oClone.ExportSettings()), oClone.ExportSettings().ToString());
+            Layer oChild = ((Layer_MultiLayer)oClone.oaLayer[10]).oaLayer[1];
+            Assert.Equal(new object[] { Layer.Filter.Multiply, Layer.FilterAllows.Darken, (byte)80 }, new object[] { oChild.enumFilter, oChild.enumAllows, oChild.iCapLayerDeviation });
         }
 
         [Fact]
