@@ -22,12 +22,13 @@ namespace _2016._08._28.WireMountain
             // Paints the whole canvas with the background colour, which is light grey when none is
             // given. The corners lie on the far edges, as in DrawCell, so the last column and row
             // are covered too.
-            g.FillPolygon (new SolidBrush (colorBackground.Value), new Point[] {
-                new Point (0, 0),
-                new Point (0, iCellHeight * iDrawScale),
-                new Point (iCellWidth * iDrawScale, iCellHeight * iDrawScale),
-                new Point (iCellWidth * iDrawScale, 0)
-            });
+            using (SolidBrush oBrush = new SolidBrush (colorBackground.Value))
+                g.FillPolygon (oBrush, new Point[] {
+                    new Point (0, 0),
+                    new Point (0, iCellHeight * iDrawScale),
+                    new Point (iCellWidth * iDrawScale, iCellHeight * iDrawScale),
+                    new Point (iCellWidth * iDrawScale, 0)
+                });
         }
         /// <summary>
         /// Only the Graphics is released. The bitmap stays usable so callers can still save it.
@@ -42,12 +43,13 @@ namespace _2016._08._28.WireMountain
         /// </summary>
         public void DrawCell (int x, int y, Color oColor) 
         {
-            g.FillPolygon (new SolidBrush (oColor), new Point[] {
-                new Point (x * iDrawScale, y * iDrawScale),
-                new Point (x * iDrawScale, y * iDrawScale + iDrawScale),
-                new Point (x * iDrawScale + iDrawScale, y * iDrawScale + iDrawScale),
-                new Point (x * iDrawScale + iDrawScale, y * iDrawScale)
-            });
+            using (SolidBrush oBrush = new SolidBrush (oColor))
+                g.FillPolygon (oBrush, new Point[] {
+                    new Point (x * iDrawScale, y * iDrawScale),
+                    new Point (x * iDrawScale, y * iDrawScale + iDrawScale),
+                    new Point (x * iDrawScale + iDrawScale, y * iDrawScale + iDrawScale),
+                    new Point (x * iDrawScale + iDrawScale, y * iDrawScale)
+                });
         }
         /// <summary>
         /// The rectangle is inclusive: one extra cell is added to the width and height. A Width of
@@ -55,12 +57,13 @@ namespace _2016._08._28.WireMountain
         /// </summary>
         public void FillPolygon (Rectangle oRect, Color oColor) 
         {
-            g.FillPolygon (new SolidBrush (oColor), new Point[] {
-                new Point (oRect.X * iDrawScale, oRect.Y * iDrawScale),
-                new Point (oRect.X * iDrawScale + oRect.Width * iDrawScale + iDrawScale, oRect.Y * iDrawScale),
-                new Point (oRect.X * iDrawScale + oRect.Width * iDrawScale + iDrawScale, oRect.Y * iDrawScale + oRect.Height * iDrawScale + iDrawScale),
-                new Point (oRect.X * iDrawScale, oRect.Y * iDrawScale + oRect.Height * iDrawScale + iDrawScale)
-            });
+            using (SolidBrush oBrush = new SolidBrush (oColor))
+                g.FillPolygon (oBrush, new Point[] {
+                    new Point (oRect.X * iDrawScale, oRect.Y * iDrawScale),
+                    new Point (oRect.X * iDrawScale + oRect.Width * iDrawScale + iDrawScale, oRect.Y * iDrawScale),
+                    new Point (oRect.X * iDrawScale + oRect.Width * iDrawScale + iDrawScale, oRect.Y * iDrawScale + oRect.Height * iDrawScale + iDrawScale),
+                    new Point (oRect.X * iDrawScale, oRect.Y * iDrawScale + oRect.Height * iDrawScale + iDrawScale)
+                });
         }
         /// <summary>
         /// Takes inclusive bounds. x1 = x2 = 5 gives a rectangle of width 0, which the Rectangle

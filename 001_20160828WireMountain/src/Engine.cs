@@ -177,99 +177,103 @@ namespace _2016._08._28.WireMountain
         /// <summary>
         /// The step functions must be set, through ImportSettings or ExportSettings, before
         /// rendering. If they are null, their Step calls throw. A call made while a render is
-        /// running returns at once. If an exception occurs part way, _isRendering stays true and
-        /// later calls do nothing.
+        /// running returns at once. A new render clears an earlier stop request, and one that
+        /// throws part way still ends, so later calls render again.
         /// </summary>
         public void GenerateImage () 
         {
             if (_isRendering) return;
             _isRendering = true;
-            Stopwatch sw_Callback = new Stopwatch ();
-            Stopwatch sw = new Stopwatch ();
-            sw.Start ();
-            if (CallBack != null) sw_Callback.Start ();
-            string oFileName = "Waves_" + TimeAki.GetDateTimeNow_FileNameFormat ();
-            Noise oNoise = new Noise ();
-            // A fresh canvas is made at scale 1, so cell coordinates are pixel coordinates.
-            oImage = new DrawImage (iImageWidth, iImageHeight, 1, colorBackground);
-            int iPosY = 0;
-            int iLineWidth_Offset = 0;
-            int iStartDepth = iFirstWaveDepth;
-            Console.Write ("Each dot is a row starting: ");
-            for (int iRow = 0; iRow < iRows; iRow++) {
-                if (CallBack != null) {
-                    CallBack.Invoke (iRow, 0);
-                    sw_Callback.Restart ();
-                }
-                // A newer render may have told this one to stop, for example during the callback.
-                if (_bEndRender) break;
-                // Each row uses seed + row, so ridges differ from row to row but repeat for the
-                // same seed.
-                oNoise.SetSeed (iNoise_Seed + iRow);
-                // With random colours, the list is replaced every row by one random colour
-                // adjusted through HSBMixHue. This overwrites any imported mountain colours.
-                if (bRandomMountainColors) {
-                    Color oColorTemp = ColorAki.Random ();
-                    oColorTemp = ColorAki.HSBMixHue (oColorTemp, oColorTemp, 1, .7);
-                    coloraMountain = new List<Color> ();
-                    coloraMountain.Add (oColorTemp);
-                }
-                Console.Write (".");
-                // The meta wave's value for this row sets the row wave's slope or amplitude, which
-                // makes ridge height vary across rows. Types not listed here leave the row wave
-                // unchanged.
-                switch (oSF_MetaMagnitude.sVariableName) {
-                    case "NoiseWalker.StepFunction_Slope":
-                        ((StepFunction_Slope) oSF_WaveMagnitude).dSlope = oSF_MetaMagnitude.Step (iRow);
-                        break;
-                    case "NoiseWalker.StepFunction_TriangularWave":
-                        ((StepFunction_TriangularWave) oSF_WaveMagnitude).dAmplitude = oSF_MetaMagnitude.Step (iRow);
-                        break;
-                    case "NoiseWalker.StepFunction_Wave":
-                        ((StepFunction_Wave) oSF_WaveMagnitude).dAmplitude = oSF_MetaMagnitude.Step (iRow);
-                        break;
-                    default:
-                        break;
-                }
-                // Row 0 starts at iFirstWaveDepth. Each later row adds its step distance, so
-                // depths accumulate. With the default slope 20, row 2's depth is 300 plus the
-                // rounded steps for rows 1 and 2.
-                if (iRow != 0) iStartDepth += MathAki.RoundToInt (oSF_RowDistance.Step (iRow));
-                for (int iX = 0; iX < iImageWidth; iX++) {
-                    iLineWidth_Offset = 0;
-                    // Y grows downward, so subtracting the wave raises the ridge. Noise then
-                    // shifts it by up to fNoise_Magnitude times the noise value.
-                    iPosY = iStartDepth - MathAki.RoundToInt (oSF_WaveMagnitude.Step (iX));
-                    iPosY = MathAki.RoundToInt (oNoise.Generate (iX / _fNoise_Scale, 0) * fNoise_Magnitude) + iPosY;
-                    // The first iLineWidth pixels downward are painted in the line colour.
-                    // Everything below, down to the bitmap height, is filled with the row's
-                    // mountain colour. Because later rows are drawn after earlier ones, they cover
-                    // the lower part of earlier ridges.
-                    while (true) {
-                        if (iLineWidth_Offset < iLineWidth) oImage.DrawCell (iX, iPosY, colorLine);
-                        else {
-                            oImage.FillPolygon (iX, iX, iPosY, oImage.bmp.Height, ColorAki.MixColors (coloraMountain, iRow, iRows));
-                            break;
-                        }
-                        iLineWidth_Offset++;
-                        iPosY++;
-                        if (iPosY > oImage.bmp.Height)
-                            break;
-                    }
-                    // Progress is reported at most about once per second within a row, plus once
-                    // at the start of each row.
-                    if (CallBack != null && sw_Callback.ElapsedMilliseconds > 1000) {
-                        CallBack.Invoke (iRow, iX);
+            _bEndRender = false;
+            try {
+                Stopwatch sw_Callback = new Stopwatch ();
+                Stopwatch sw = new Stopwatch ();
+                sw.Start ();
+                if (CallBack != null) sw_Callback.Start ();
+                string oFileName = "Waves_" + TimeAki.GetDateTimeNow_FileNameFormat ();
+                Noise oNoise = new Noise ();
+                // A fresh canvas is made at scale 1, so cell coordinates are pixel coordinates.
+                oImage = new DrawImage (iImageWidth, iImageHeight, 1, colorBackground);
+                int iPosY = 0;
+                int iLineWidth_Offset = 0;
+                int iStartDepth = iFirstWaveDepth;
+                Console.Write ("Each dot is a row starting: ");
+                for (int iRow = 0; iRow < iRows; iRow++) {
+                    if (CallBack != null) {
+                        CallBack.Invoke (iRow, 0);
                         sw_Callback.Restart ();
                     }
+                    // A newer render may have told this one to stop, for example during the callback.
+                    if (_bEndRender) break;
+                    // Each row uses seed + row, so ridges differ from row to row but repeat for the
+                    // same seed.
+                    oNoise.SetSeed (iNoise_Seed + iRow);
+                    // With random colours, the list is replaced every row by one random colour
+                    // adjusted through HSBMixHue. This overwrites any imported mountain colours.
+                    if (bRandomMountainColors) {
+                        Color oColorTemp = ColorAki.Random ();
+                        oColorTemp = ColorAki.HSBMixHue (oColorTemp, oColorTemp, 1, .7);
+                        coloraMountain = new List<Color> ();
+                        coloraMountain.Add (oColorTemp);
+                    }
+                    Console.Write (".");
+                    // The meta wave's value for this row sets the row wave's slope or amplitude, which
+                    // makes ridge height vary across rows. Types not listed here leave the row wave
+                    // unchanged.
+                    switch (oSF_MetaMagnitude.sVariableName) {
+                        case "NoiseWalker.StepFunction_Slope":
+                            ((StepFunction_Slope) oSF_WaveMagnitude).dSlope = oSF_MetaMagnitude.Step (iRow);
+                            break;
+                        case "NoiseWalker.StepFunction_TriangularWave":
+                            ((StepFunction_TriangularWave) oSF_WaveMagnitude).dAmplitude = oSF_MetaMagnitude.Step (iRow);
+                            break;
+                        case "NoiseWalker.StepFunction_Wave":
+                            ((StepFunction_Wave) oSF_WaveMagnitude).dAmplitude = oSF_MetaMagnitude.Step (iRow);
+                            break;
+                        default:
+                            break;
+                    }
+                    // Row 0 starts at iFirstWaveDepth. Each later row adds its step distance, so
+                    // depths accumulate. With the default slope 20, row 2's depth is 300 plus the
+                    // rounded steps for rows 1 and 2.
+                    if (iRow != 0) iStartDepth += MathAki.RoundToInt (oSF_RowDistance.Step (iRow));
+                    for (int iX = 0; iX < iImageWidth; iX++) {
+                        iLineWidth_Offset = 0;
+                        // Y grows downward, so subtracting the wave raises the ridge. Noise then
+                        // shifts it by up to fNoise_Magnitude times the noise value.
+                        iPosY = iStartDepth - MathAki.RoundToInt (oSF_WaveMagnitude.Step (iX));
+                        iPosY = MathAki.RoundToInt (oNoise.Generate (iX / _fNoise_Scale, 0) * fNoise_Magnitude) + iPosY;
+                        // The first iLineWidth pixels downward are painted in the line colour.
+                        // Everything below, down to the bitmap height, is filled with the row's
+                        // mountain colour. Because later rows are drawn after earlier ones, they cover
+                        // the lower part of earlier ridges.
+                        while (true) {
+                            if (iLineWidth_Offset < iLineWidth) oImage.DrawCell (iX, iPosY, colorLine);
+                            else {
+                                oImage.FillPolygon (iX, iX, iPosY, oImage.bmp.Height, ColorAki.MixColors (coloraMountain, iRow, iRows));
+                                break;
+                            }
+                            iLineWidth_Offset++;
+                            iPosY++;
+                            if (iPosY > oImage.bmp.Height)
+                                break;
+                        }
+                        // Progress is reported at most about once per second within a row, plus once
+                        // at the start of each row.
+                        if (CallBack != null && sw_Callback.ElapsedMilliseconds > 1000) {
+                            CallBack.Invoke (iRow, iX);
+                            sw_Callback.Restart ();
+                        }
+                    }
+                    // Each saved file contains every row drawn so far, not only the current row.
+                    if (bSaveEachRow)
+                        oImage.bmp.Save (oFileName + "_row_" + iRow + ".png", System.Drawing.Imaging.ImageFormat.Png);
                 }
-                // Each saved file contains every row drawn so far, not only the current row.
-                if (bSaveEachRow)
-                    oImage.bmp.Save (oFileName + "_row_" + iRow + ".png", System.Drawing.Imaging.ImageFormat.Png);
+                sw.Stop ();
+                sbDebugInfo.Append ("Generate time elapsed: " + TimeAki.GetTimeSinceFormatted (sw.Elapsed));
+            } finally {
+                _isRendering = false;
             }
-            sw.Stop ();
-            sbDebugInfo.Append ("Generate time elapsed: " + TimeAki.GetTimeSinceFormatted (sw.Elapsed));
-            _isRendering = false;
         }
         /// <summary>
         /// Copies the settings through an export/import round trip. Step functions the export
