@@ -74,11 +74,13 @@ namespace NoiseWalker {
         public void Render()
         {
             // Reentry guard: a second Render call while one is running returns at once and leaves
-            // the current results untouched.
+            // the current results untouched. A new render clears an earlier stop request, and a
+            // layer that throws still ends the render.
             if (_isRendering == true) return;
             _isRendering = true;
-            _Render();
-            _isRendering = false;
+            _bEndRender = false;
+            try { _Render(); }
+            finally { _isRendering = false; }
         }
         private void _Render()
         {
@@ -97,8 +99,8 @@ namespace NoiseWalker {
             int iLayer = 1;
             Layer oLayer;
             // Integer division: a width or height smaller than the scale gives a zero-sized image.
-            // In that case nothing is added to bmpaResult.
-            if ((_iWidth / _iGenerateScale == 0) || (_iHeight / _iGenerateScale == 0))
+            // In that case, or for a negative size, nothing is added to bmpaResult.
+            if ((_iWidth / _iGenerateScale <= 0) || (_iHeight / _iGenerateScale <= 0))
             {
                 sbError.Append("Result would have no pixels. Width and/or Height is zero.");
                 Debug.Log(DebugLevel.Error, "Core.Render", Debug.DebugInfo.Error, "Result would have no pixels. Width and/or Height is zero.");
@@ -286,6 +288,7 @@ namespace NoiseWalker {
                                     gaResult[iCurrentLayer].FillRectangle(brush, BrushPixel(xMathScale, yMathScale, MirrorType.MirrorVertical));
                                 if (enumMirror == MirrorType.MirrorBoth)
                                     gaResult[iCurrentLayer].FillRectangle(brush, BrushPixel(xMathScale, yMathScale, MirrorType.MirrorBoth));
+                                brush.Dispose();
                             }
                         }
                             // This tests the point after all layers have run, so a transparent
@@ -306,6 +309,7 @@ namespace NoiseWalker {
                             gaResult[iCurrentLayer].FillRectangle(brush, BrushPixel(xMathScale, yMathScale, MirrorType.MirrorVertical));
                         if (enumMirror == MirrorType.MirrorBoth)
                             gaResult[iCurrentLayer].FillRectangle(brush, BrushPixel(xMathScale, yMathScale, MirrorType.MirrorBoth));
+                        brush.Dispose();
                     }
                     // The callback receives the source row index, not the scaled row. It fires
                     // only for sampled rows, and not for a row abandoned by bEndRender.
@@ -313,6 +317,8 @@ namespace NoiseWalker {
                         CallBack(yy);
                 }
 
+                foreach (Graphics gResult in gaResult)
+                    gResult.Dispose();
                 Debug.Log(DebugLevel.Detailed, "Core.Render", "Dismiss layers");
                 TimeSpan oTotalWatchSpan = new TimeSpan();
                 iCurrentLayer = 0;
@@ -375,6 +381,7 @@ namespace NoiseWalker {
                     oSubCore._iWidth = _iWidth;
                     oSubCore.oaLayer = oaLayer;
                     oSubCore._Render();
+                    bmpaResult[0].Dispose();
                     bmpaResult[0] = (Bitmap)oSubCore.bmpaResult[0];
                 }
                 Debug.Log(DebugLevel.Detailed, "Core.Render", Debug.DebugInfo.Finish);
@@ -456,9 +463,9 @@ namespace NoiseWalker {
             if (sRead.Length > 0) bLayerSeedRandom = Utility.GetObjectBooleanValue(sRead);
 
             sRead = Utility.JSONGetFirstAvailableSetting(oJObject, "iGenerateScale|scale|Scale");
-            // Size and scale are written to the backing fields, so the positive-value checks in
-            // the properties are not applied to loaded values.
-            if (sRead.Length > 0) _iGenerateScale = Utility.GetObjectIntValue(sRead);
+            // The scale goes through its property, which ignores zero and negative values. Size is
+            // written to the backing fields; Render reports a size of zero or less as an error.
+            if (sRead.Length > 0) iGenerateScale = Utility.GetObjectIntValue(sRead);
             sRead = Utility.JSONGetFirstAvailableSetting(oJObject, "iWidth|width|x");
             if (sRead.Length > 0) _iWidth = Utility.GetObjectIntValue(sRead);
             sRead = Utility.JSONGetFirstAvailableSetting(oJObject, "iHeight|height|y");

@@ -184,10 +184,10 @@ namespace NoiseWalker
             switch (enumAllows)
             {
                 case FilterAllows.Any: break;
-                // With Darken, the result never falls below the current value.
-                case FilterAllows.Darken: dc = Math.Max(dc, (double)oPoint.iValue); break;
-                // With Lighten, the result never rises above the current value.
-                case FilterAllows.Lighten: dc = Math.Min(dc, (double)oPoint.iValue); break;
+                // With Darken, the result never rises above the current value.
+                case FilterAllows.Darken: dc = Math.Min(dc, (double)oPoint.iValue); break;
+                // With Lighten, the result never falls below the current value.
+                case FilterAllows.Lighten: dc = Math.Max(dc, (double)oPoint.iValue); break;
                 default: throw new Exception("Non-existant FilterAllows type.  Needs created.");
             }
 

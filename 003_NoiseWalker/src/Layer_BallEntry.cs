@@ -158,13 +158,12 @@ namespace NoiseWalker
             switch (this.enumEntry)
             {
                 case BallEntryStyle.Straight:
-                    // Straight walls are tested against iWidth and iHeight, the full image size,
-                    // while iX and iY are measured inside the entry, so the right and bottom walls
-                    // only appear when the entry spans most of the image.
-                    if (iY < this.iWallWidth | iX < this.iWallWidth | iX > this.iWidth - this.iWallWidth)
+                    // Straight walls are tested against the entry's size in pixels, as iX and iY
+                    // are measured inside the entry.
+                    if (iY < this.iWallWidth | iX < this.iWallWidth | iX > this.fEntryWidth * this.iWidth - this.iWallWidth)
                         return new RenderResponse(this.iWallValue);
 
-                    if (iY > this.iHeight - this.iWallWidth && fPX < this.fEntry_StraightBottomWallLength)
+                    if (iY > this.fEntryHeight * this.iHeight - this.iWallWidth && fPX < this.fEntry_StraightBottomWallLength)
                         return new RenderResponse(this.iWallValue);
 
                     return new RenderResponse(true);

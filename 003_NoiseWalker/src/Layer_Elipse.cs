@@ -84,9 +84,9 @@ namespace NoiseWalker
 		}
 
 		private RenderResponse Render(RenderPoint oPoint) {
-			// The point at (-iCenterX, -iCenterY) maps to the centre. x is scaled by height over
-			// width and y by width over height: half width 200 and half height 100 scale x by 0.5
-			// and y by 2.
+			// The point at (-iCenterX, -iCenterY) maps to the centre. Only the long axis is scaled,
+			// by short side over long side: half width 200 and half height 100 scale x by 0.5
+			// and y by 1.
 			Int32 x = Utility.MathRoundToInt((oPoint.iX + iCenterX) * _fHeightRatio);
 			Int32 y = Utility.MathRoundToInt((oPoint.iY + iCenterY) * _fWidthRatio);
 
@@ -117,8 +117,8 @@ namespace NoiseWalker
 		/// backing fields.
 		/// </summary>
 		private void BoundBoxChanged() {
-			_fWidthRatio = (Double)_iHalfWidth / _iHalfHeight;
-			_fHeightRatio = (Double)_iHalfHeight / _iHalfWidth;
+			_fWidthRatio = Math.Min(1.0, (Double)_iHalfWidth / _iHalfHeight);
+			_fHeightRatio = Math.Min(1.0, (Double)_iHalfHeight / _iHalfWidth);
 			_iGreaterSide = Math.Max(_iHalfWidth, _iHalfHeight);
 		}
 

@@ -171,7 +171,7 @@ namespace NoiseWalker
 			dRedDivisor = (127.0) / ((255.0) / dRedPercent);
 			dRedHalf = (127 * dRedPercent) / 255f;
 			if (eFileAccess == enumFileAccessStyle.BitmapVariable) {
-				// Nothing. This is the "trust me I'm fast" level, that will likely leak memory over a big job.
+				// Nothing. This is the "trust me I'm fast" level; Dismiss releases the images.
 			}
 			// In this mode the bits stay locked from here until Dismiss, and Render reads only
 			// through the lock objects.
@@ -287,6 +287,10 @@ namespace NoiseWalker
 				if (oImgLockDark != null) oImgLockDark.UnlockBits();
 				if (oImgLockLight != null) oImgLockLight.UnlockBits();
 			}
+			// The images are released here, so their files are no longer held; Prepare loads them again.
+			if (imgShift != null) imgShift.Dispose();
+			if (imgDark != null) imgDark.Dispose();
+			if (imgLight != null) imgLight.Dispose();
 		}
 
 		public override void AnimationFrameStep(Int32 iFrame) {

@@ -62,7 +62,8 @@ namespace NoiseWalker
 		}
 
 		public override void Dismiss() {
-			
+			foreach (Layer oLayer in oaLayer)
+				oLayer.Dismiss();
 		}
 
 		public override void AnimationFrameStep(Int32 iFrame) {

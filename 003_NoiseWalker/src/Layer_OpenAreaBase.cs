@@ -52,9 +52,11 @@ namespace NoiseWalker
 			p.StartCap = LineCap.Round;
 			p.EndCap = LineCap.Round;
 			g.DrawLine(p, 30, 30, 50, 30);
+			p.Dispose();
+			g.Dispose();
 		}
 
-		public override void Dismiss() { }
+		public override void Dismiss() { if (img != null) img.Dispose(); }
 
 		public override void AnimationFrameStep(Int32 iFrame) {
 		}

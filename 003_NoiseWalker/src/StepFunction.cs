@@ -42,7 +42,7 @@ namespace NoiseWalker
         }
         /// <summary>
         /// Reads "Name" to pick the concrete type and then lets that type read its own fields. An
-        /// entry with no name throws before any lookup.
+        /// entry with no name throws before any lookup, and one with an unknown name after it.
         /// </summary>
         public static StepFunction ReadSetting_Static(JObject sJSON)
         {
@@ -50,6 +50,7 @@ namespace NoiseWalker
             sName = Utility.JSONGetFirstAvailableSetting(sJSON, "Name");
             if (sName.Length == 0) { throw new Exception("StepFunction was asked to read a setting for an entry without a name."); }
             StepFunction SF = GetStepFunctionByName(sName);
+            if (SF == null) { throw new Exception("StepFunction was asked to read a setting for an unknown name: " + sName); }
             SF.ReadSetting(sJSON);
             return SF;
         }

@@ -464,13 +464,12 @@ namespace NoiseWalker
             }
 
         /// <summary>
-        /// True for any string with no non-digit, including an empty string. An empty string then
-        /// fails in Convert.ToInt32.
+        /// True for a string of one or more digits only; an empty string gives false.
         /// </summary>
         public static bool IsWholeNumber(string strNumber)
             {
             Regex regex = new Regex("[^0-9]");
-            return !regex.IsMatch(strNumber);
+            return strNumber.Length > 0 && !regex.IsMatch(strNumber);
             }
 
         /// <summary>
@@ -559,7 +558,7 @@ namespace NoiseWalker
 
             if (dec.IsMatch(sTemp))
                 {
-                HackBack = Convert.ToDecimal(sTemp);
+                HackBack = Convert.ToDecimal(sTemp, System.Globalization.CultureInfo.InvariantCulture);
                 }
 
             return HackBack;
@@ -573,7 +572,7 @@ namespace NoiseWalker
 
             if (dec.IsMatch(sTemp))
                 {
-                HackBack = Convert.ToDouble(sTemp);
+                HackBack = Convert.ToDouble(sTemp, System.Globalization.CultureInfo.InvariantCulture);
                 }
 
             return HackBack;
@@ -641,10 +640,9 @@ namespace NoiseWalker
             if (sInput == null)
                 return bHackBack;
 
-            // This is a character class, so the match is true only when every character is one of
-            // the listed characters.
-            Regex firstNameCheck = new Regex("^[(;'\\/|--|xp_)]+$");
-            return firstNameCheck.IsMatch(sInput);
+            // True only when none of the listed characters or sequences appears.
+            Regex firstNameCheck = new Regex("[;'\\/]|--|xp_");
+            return !firstNameCheck.IsMatch(sInput);
             }
 
         /// <summary>
@@ -828,15 +826,15 @@ namespace NoiseWalker
                 {
                 if (oJObject[setting] != null)
                     {
-                    value = oJObject[setting].ToString();
+                    value = Convert.ToString(oJObject[setting], System.Globalization.CultureInfo.InvariantCulture);
                     }
                 else if (oJObject[setting.ToLower()] != null)
                     {
-                    value = oJObject[setting.ToLower()].ToString();
+                    value = Convert.ToString(oJObject[setting.ToLower()], System.Globalization.CultureInfo.InvariantCulture);
                     }
                 else if (oJObject[setting.ToUpper()] != null)
                     {
-                    value = oJObject[setting.ToUpper()].ToString();
+                    value = Convert.ToString(oJObject[setting.ToUpper()], System.Globalization.CultureInfo.InvariantCulture);
                     }
 
                 // value is never reset between keys, so a key that is present but empty leaves the

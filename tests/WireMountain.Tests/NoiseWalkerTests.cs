@@ -58,6 +58,7 @@ namespace WireMountain.Tests
         [InlineData("{\"name\": \"layer_solid\", \"iValue\": 100}", 5, 5, 100)]
         [InlineData("{\"name\": \"Layer_Gradiant\", \"dAngle\": 90, \"iGradiantWidth\": 64, \"iOffset\": 32}", 32, 5, 127)]
         [InlineData("{\"name\": \"layer_elipse\", \"iCenterX\": -32, \"iCenterY\": -32, \"iShortSideSolidWidthPx\": 10, \"iShortSideGradiantWidthPx\": 10, \"iInsideValue\": 255, \"iOutsideValue\": 0}", 32, 47, 128)]
+        [InlineData("{\"name\": \"layer_elipse\", \"iElipseHalfWidth\": 20, \"iElipseHalfHeight\": 10, \"iCenterX\": 0, \"iCenterY\": 0, \"iShortSideSolidWidthPx\": 10, \"iShortSideGradiantWidthPx\": 1, \"iInsideValue\": 255, \"iOutsideValue\": 0}", 0, 8, 255)]
         [InlineData("{\"name\": \"layer_borderoval\", \"iWidth\": 64, \"iHeight\": 64, \"enumBorder\": \"ovaltype1\", \"fPower\": 1, \"iStrength\": 100}", 32, 32, 100)]
         [InlineData("{\"name\": \"layer_bordersquare\", \"iWidth\": 64, \"iHeight\": 64, \"fBorderSolid\": 0.1, \"fBorderGradiant\": 0.5}", 16, 32, 160)]
         [InlineData("{\"name\": \"layer_ballentry\", \"iWidth\": 64, \"iHeight\": 64, \"fEntryWidthOffset\": 0, \"fEntryHeightOffset\": 0, \"fEntryWidth\": 1, \"fEntryHeight\": 0.25, \"iWallWidth\": 8, \"iWallValue\": 200}", 8, 4, 200)]
@@ -84,6 +85,16 @@ namespace WireMountain.Tests
             oCore.Save(sBase, ImageFormat.Png);
             using (Image img = Image.FromFile(sBase + "_MAIN.png"))
                 Assert.Equal(bmp.GetPixel(x, y), ((Bitmap)img).GetPixel(x, y));
+        }
+
+        [Fact]
+        public void N1_BallEntryStraightWallsCloseTheEntry()
+        {
+            Core oCore = Load("");
+            oCore.oaLayer.Add(new Layer_BallEntry { enumEntry = Layer_BallEntry.BallEntryStyle.Straight, iWidth = 64, iHeight = 64, fEntryWidthOffset = 0, fEntryHeightOffset = 0, fEntryWidth = 0.5, fEntryHeight = 0.5, iWallWidth = 4 });
+            oCore.Render();
+            Bitmap bmp = oCore.bmpaResult[0];
+            Assert.Equal(new[] { 200, 200, 0 }, new[] { Value(bmp, 30, 10), Value(bmp, 10, 30), bmp.GetPixel(15, 15).A });
         }
 
         [Fact]
@@ -186,10 +197,10 @@ namespace WireMountain.Tests
         }
 
         [Theory]
-        [InlineData("sum", "\"Allows\": \"lighten\"", 120)]
-        [InlineData("sum", "\"Allows\": \"dark\"", 170)]
-        [InlineData("difference", "\"enumAllows\": \"darken\"", 120)]
-        [InlineData("difference", "\"allows\": \"light\"", 70)]
+        [InlineData("sum", "\"Allows\": \"lighten\"", 170)]
+        [InlineData("sum", "\"Allows\": \"dark\"", 120)]
+        [InlineData("difference", "\"enumAllows\": \"darken\"", 70)]
+        [InlineData("difference", "\"allows\": \"light\"", 120)]
         [InlineData("sum", "\"MaxDeviation\": 20", 140)]
         [InlineData("difference", "\"iCapLayerDeviation\": 20", 100)]
         public void N4_FilterAllowsAndMaxDeviation(string sFilter, string sRule, int iExpected)
@@ -284,6 +295,9 @@ namespace WireMountain.Tests
             Assert.Equal(0, oCore.bmpaResult[0].GetPixel(0, 5).A);
             Assert.Matches(@"Layer 0:\s+\d+ms\s+[\d.]+s Layer_Solid", oCore.sbDebugInfo.ToString());
             Assert.Contains("Total:", oCore.sbDebugInfo.ToString());
+            oCore.CallBack = null;
+            oCore.Render();
+            Assert.Equal(Color.White.ToArgb(), oCore.bmpaResult[0].GetPixel(0, 31).ToArgb());
 
             oCore = Render("");
             Assert.Contains("No layers to generate.", oCore.sbError.ToString());
@@ -291,6 +305,8 @@ namespace WireMountain.Tests
             oCore = Render("{\"name\": \"layer_solid\"}", "\"iGenerateScale\": 65, ");
             Assert.Contains("Result would have no pixels.", oCore.sbError.ToString());
             Assert.Empty(oCore.bmpaResult);
+            Assert.Equal(new Size(64, 64), Render("{\"name\": \"layer_solid\"}", "\"iGenerateScale\": 0, ").bmpaResult.Single().Size);
+            Assert.Contains("Result would have no pixels.", Render("{\"name\": \"layer_solid\"}", "\"iHeight\": -5, ").sbError.ToString());
         }
 
         [Theory]

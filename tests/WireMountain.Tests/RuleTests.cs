@@ -1,6 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Drawing;
+using System.Globalization;
+using System.Linq;
+using System.Threading;
 using Newtonsoft.Json.Linq;
 using NoiseWalker;
 using UtilityAki;
@@ -81,6 +84,26 @@ namespace WireMountain.Tests
 
             Assert.ThrowsAny<Exception>(() => StepFunction.ReadSetting_Static(JObject.Parse("{\"dSlope\": 1}")));
             Assert.Null(StepFunction.GetStepFunctionByName("StepFunction_Square"));
+        }
+
+        [Fact]
+        public void Utility_ReadsNumbersInAnyCultureAndFindsEscapes()
+        {
+            CultureInfo oCulture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal(new[] { 0.5, 0.5 }, new[] { "0.5", "\"0.5\"" }.Select(s => ((StepFunction_Slope)StepFunction.ReadSetting_Static(JObject.Parse("{\"Name\": \"StepFunction_Slope\", \"dSlope\": " + s + "}"))).dSlope));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = oCulture;
+            }
+            Core oCore = new Core();
+            oCore.Load("{\"iSolidUp\": \"-\"}");
+            Assert.Equal(0, oCore.iSolidUp);
+            Assert.True(Utility.HasNoExcapes("Plain text, 42."));
+            Assert.False(Utility.HasNoExcapes("name'; drop"));
         }
 
         [Fact]
