@@ -184,6 +184,8 @@ namespace _2016._08._28.WireMountainApp
                 SolidBrush foreBrush = new SolidBrush( ColorAki.FontColorByBackgroundColor(oEngine.coloraMountain[iItemIndex]) );
 
                 oGraphics.DrawString(sItemText, e.Font, foreBrush, listCore_Colors.GetItemRectangle(iItemIndex).Location);
+                foreBrush1.Dispose();
+                foreBrush.Dispose();
                         
             }
 
@@ -289,10 +291,10 @@ namespace _2016._08._28.WireMountainApp
 
                 StringBuilder sbProgress = new StringBuilder();
                 sbProgress.Append("Creating Image... ");
-                // Progress uses oEngine's rows and width, not the render copy's. Example: iRows
-                // 20, zero-based row 4 becomes 5, iWidth 300, iImageWidth 1200 gives (5/20 +
-                // 300/1200/5) * 100 = 30%.
-                double dProgress = ((((double) iRow)/((double) oEngine.iRows )) + (((double) iWidth)/((double)oEngine.iImageWidth)/iRow)) * 100;
+                // Progress uses oEngine's rows and width, not the render copy's: the rows done plus
+                // the part of the current row. Example: iRows 20, zero-based row 4 becomes 5,
+                // iWidth 300, iImageWidth 1200 gives ((5 - 1)/20 + 300/1200/20) * 100 = 21.25%.
+                double dProgress = ((((double) iRow - 1)/((double) oEngine.iRows )) + (((double) iWidth)/((double)oEngine.iImageWidth)/oEngine.iRows)) * 100;
                 sbProgress.Append(" ");
                 sbProgress.Append(Math.Round(dProgress,3));
                 sbProgress.Append("%");

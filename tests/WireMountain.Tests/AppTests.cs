@@ -241,7 +241,7 @@ namespace WireMountain.Tests
             List<string> saProgress = new List<string>();
             Find<StatusStrip>("statusStrip1").Items["tssLblOutputProgress"].TextChanged += (s, e) => saProgress.Add(((ToolStripItem)s).Text);
             Click("btnRandomizeNoise");
-            Assert.StartsWith("Creating Image...  7.692%", saProgress.First());
+            Assert.StartsWith("Creating Image...  7.692%", saProgress[1]);
             Assert.StartsWith("Render Finished, Generate time elapsed:", saProgress.Last());
             Assert.StartsWith("Generate time elapsed:", Find<Label>("lblRenderOutput").Text);
             Assert.Matches(@"^UpdateImage: \d+$", StatusText("tssLblDebug"));
