@@ -25,22 +25,22 @@ namespace NoiseWalker
         private const enumStyle EnumDefault_eStyleAbove = enumStyle.MaxValue;
         private const byte iDefault_iMin = 0;
         private const byte iDefault_iMax = 255;
-        byte bg;
-        public byte iMin { get { return bg; } set { bg = value; } }
-        byte bh;
-        public byte iMax { get { return bh; } set { bh = value; } }
-        enumStyle bi;
+        byte iMin_;
+        public byte iMin { get { return iMin_; } set { iMin_ = value; } }
+        byte iMax_;
+        public byte iMax { get { return iMax_; } set { iMax_ = value; } }
+        enumStyle eStyleAbove_;
         [TypeConverter(typeof(enumStyleConverter))]
         [DisplayName("Style Above")]
         [Description("When the limit for iMax is reached, this action takes place.")]
         [Category("Image")]
-        public enumStyle eStyleAbove { get { return bi; } set { bi = value; } }
-        enumStyle bj;
+        public enumStyle eStyleAbove { get { return eStyleAbove_; } set { eStyleAbove_ = value; } }
+        enumStyle eStyleBelow_;
         [TypeConverter(typeof(enumStyleConverter))]
         [DisplayName("Style Below")]
         [Description("When the limit for iMin is reached, this action takes place.")]
         [Category("Image")]
-        public enumStyle eStyleBelow { get { return bj; } set { bj = value; } }
+        public enumStyle eStyleBelow { get { return eStyleBelow_; } set { eStyleBelow_ = value; } }
         public Layer_ColorLimit()
         {
             ClassDefaults(iDefault_iMin, EnumDefault_eStyleBelow, iDefault_iMax, EnumDefault_eStyleAbove);

@@ -62,16 +62,16 @@ namespace NoiseWalker
             }
         }
 
-        int bk;
+        int _iMaxValue;
         [Category("Image")]
         [Description("Highest value this layer is able to produce.")]
         [DisplayName("Max Value")]
-        public int iMaxValue { get { return bk; } set { bk = value; } }
-        int bl;
+        public int iMaxValue { get { return _iMaxValue; } set { _iMaxValue = value; } }
+        int _iMinValue;
         [Category("Image")]
         [DisplayName("Min Value")]
         [Description("Lowest value this layer is able to produce.")]
-        public int iMinValue { get { return bl; } set { bl = value; } }
+        public int iMinValue { get { return _iMinValue; } set { _iMinValue = value; } }
         public Layer_Gradiant()
         {
             deleRender = new DelegateRender(Render);

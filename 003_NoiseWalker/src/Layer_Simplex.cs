@@ -25,19 +25,19 @@ namespace NoiseWalker
 
         //Settings
         [Category("Simplex")]
-        public byte iHeightTimes { get { return bm; } set { bm = value; } }
-        byte bm;
+        public byte iHeightTimes { get { return _iHeightTimes; } set { _iHeightTimes = value; } }
+        byte _iHeightTimes;
         [Category("Simplex")]
-        public byte iHeightPlus { get { return bn; } set { bn = value; } }
-        byte bn;
+        public byte iHeightPlus { get { return _iHeightPlus; } set { _iHeightPlus = value; } }
+        byte _iHeightPlus;
         [Description("Shifts the noise in the X axis.")]
         [Category("Simplex")]
-        public int iOffsetX { get { return bo; } set { bo = value; } }
-        int bo;
+        public int iOffsetX { get { return _iOffsetX; } set { _iOffsetX = value; } }
+        int _iOffsetX;
         [Category("Simplex")]
         [Description("Shifts the noise in the Y axis.")]
-        public int iOffsetY { get { return bp; } set { bp = value; } }
-        int bp;
+        public int iOffsetY { get { return _iOffsetY; } set { _iOffsetY = value; } }
+        int _iOffsetY;
         [Description("How stretched out the noise is in the X axis.")]
         [Category("Simplex")] 
         public float iScaleX
@@ -80,12 +80,12 @@ namespace NoiseWalker
         }
         [Description("Where the Z axis sits at thoughout the render.")]
         [Category("Simplex")]
-        public int iZ { get { return bq; } set { bq = value; } }
-        int bq;
-        public int iMax { get { return br; } set { br = value; } }
-        int br;
-        public int iMin { get { return bs; } set { bs = value; } }
-        int bs;
+        public int iZ { get { return _iZ; } set { _iZ = value; } }
+        int _iZ;
+        public int iMax { get { return _iMax; } set { _iMax = value; } }
+        int _iMax;
+        public int iMin { get { return _iMin; } set { _iMin = value; } }
+        int _iMin;
         [Category("Simplex")]
         public int iSeed
         {
