@@ -29,7 +29,7 @@ namespace _2016._08._28.WireMountain
         /// </summary>
         public void ImportSettings (string sFileName) 
         {
-            string sTemp = (FileAki.OpenFile (sFileName));
+            string sTemp = FileAki.OpenFile (sFileName);
             ImportSettings (JSONAki.JSONParseJObject (sTemp));
         }
         /// <summary>
@@ -147,7 +147,6 @@ namespace _2016._08._28.WireMountain
                 // Linked to the row wave's type as ImportSettings does, so GenerateImage applies it.
                 oSF_MetaMagnitude.sVariableName = oSF_WaveMagnitude.GetType ().ToString ();
             }
-            oJOExport = new JObject ();
             oJOExport.Add ("Debug", bDebug);
             oJOExport.Add ("SaveEachRow", bSaveEachRow);
             oJOExport.Add ("Rows", iRows);

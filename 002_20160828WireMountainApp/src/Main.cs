@@ -14,8 +14,6 @@ using System.Drawing.Imaging;
 
 using UtilityAki;
 
-using StringAki = UtilityAki.StringAki; 
-
 namespace _2016._08._28.WireMountainApp
 {
     public partial class Main : Form

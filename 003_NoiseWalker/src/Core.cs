@@ -96,8 +96,6 @@ namespace NoiseWalker {
 
             Bitmap bmp;
             int iCurrentLayer = 0;
-            int iLayer = 1;
-            Layer oLayer;
             // Integer division: a width or height smaller than the scale gives a zero-sized image.
             // In that case, or for a negative size, nothing is added to bmpaResult.
             if ((_iWidth / _iGenerateScale <= 0) || (_iHeight / _iGenerateScale <= 0))
@@ -116,10 +114,8 @@ namespace NoiseWalker {
             }
             else
             {
-                foreach (Layer oTMPLayer in oaLayer)
+                foreach (Layer oLayer in oaLayer)
                 {
-                    oLayer = oTMPLayer;
-                    iLayer++;
                     oLayer.DelegatesCheck();
                 }
 
@@ -151,9 +147,8 @@ namespace NoiseWalker {
                 if ((enumLayerDraw == LayerDraw.EachLayer) || (enumLayerDraw == LayerDraw.EachLayerAlone))
                 {
                     Debug.Log(DebugLevel.Detailed, "Core.Render", "LayerDraw.(EachLayer|EachLayerAlone), Preparing to save every layer as seporate image.");
-                    foreach (Layer oTMPLayer in oaLayer)
+                    foreach (Layer oLayer in oaLayer)
                     {
-                        oLayer = oTMPLayer;
                         if (bEndRender == true)
                         {
                             break;
@@ -178,10 +173,8 @@ namespace NoiseWalker {
                 // Exactly one stopwatch per layer is created here, in layer order. The render and
                 // dismiss loops index it by the same layer position, so each layer's time
                 // accumulates across all three phases.
-                foreach (Layer oTMPLayer in oaLayer)
+                foreach (Layer oLayer in oaLayer)
                 {
-                    oLayer = oTMPLayer;
-                    iLayer++;
                     if (bDebugInfo == true)
                     {
                         oaWatch.Add(new Stopwatch());
@@ -211,7 +204,7 @@ namespace NoiseWalker {
                     // Only rows whose index is a multiple of the scale are sampled; the others are
                     // skipped before the callback. With height 256 and scale 4, rows 0, 4, 8 … 252
                     // map to output rows 0 to 63.
-                    yMathScale = (int)(yy / _iGenerateScale);
+                    yMathScale = yy / _iGenerateScale;
                     if (yy - (yMathScale * _iGenerateScale) > 0)
                     {
                         continue;
@@ -224,7 +217,7 @@ namespace NoiseWalker {
                         }
                         // Same sampling for columns. With width 256 and scale 4, columns 0, 4, 8
                         // map to output x 0, 1, 2, giving a 64-pixel-wide result.
-                        xMathScale = (int)(xx / _iGenerateScale);
+                        xMathScale = xx / _iGenerateScale;
                         if (xx - (xMathScale * _iGenerateScale) > 0)
                         {
                             continue;
@@ -243,9 +236,8 @@ namespace NoiseWalker {
                             && (yy > _iHeight / 2))
                             continue;
 
-                        foreach (Layer oTMPLayer in oaLayer)
+                        foreach (Layer oLayer in oaLayer)
                         {
-                            oLayer = oTMPLayer;
                             if (bEndRender == true)
                             {
                                 break;
@@ -255,7 +247,6 @@ namespace NoiseWalker {
                             // blended with the layers before it.
                             if (enumLayerDraw == LayerDraw.EachLayerAlone)
                                 rp = new RenderPoint(xx, yy);
-                            iLayer++;
                             if (bDebugInfo == true)
                                 oaWatch[iCurrentLayer].Start();
 
@@ -323,10 +314,8 @@ namespace NoiseWalker {
                 TimeSpan oTotalWatchSpan = new TimeSpan();
                 iCurrentLayer = 0;
                 // Dismiss runs even when rendering ended early through bEndRender.
-                foreach (Layer oTMPLayer in oaLayer)
+                foreach (Layer oLayer in oaLayer)
                 {
-                    oLayer = oTMPLayer;
-                    iLayer++;
                     if (bDebugInfo == true)
                         oaWatch[iCurrentLayer].Start();
                     oLayer.Dismiss();
@@ -382,7 +371,7 @@ namespace NoiseWalker {
                     oSubCore.oaLayer = oaLayer;
                     oSubCore._Render();
                     bmpaResult[0].Dispose();
-                    bmpaResult[0] = (Bitmap)oSubCore.bmpaResult[0];
+                    bmpaResult[0] = oSubCore.bmpaResult[0];
                 }
                 Debug.Log(DebugLevel.Detailed, "Core.Render", Debug.DebugInfo.Finish);
             }

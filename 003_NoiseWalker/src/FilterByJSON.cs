@@ -64,12 +64,12 @@ namespace NoiseWalker
 
             // Creates the array on first use so the filter can be appended below.
             if (oJObject["Filter"] == null)
-                oJObject["Filter"] = (JToken)jaFilter;
+                oJObject["Filter"] = jaFilter;
 
             jaFilter = JSONAki.JSONTryParseJArray(oJObject["Filter"]);
             // Stored by enum name, which GetFilterTypeByName reads back.
-            jaFilter.Add((JToken)oFilterType.ToString());
-            oJObject["Filter"] = (JToken)jaFilter;
+            jaFilter.Add(oFilterType.ToString());
+            oJObject["Filter"] = jaFilter;
             return oJObject;
         }
 

@@ -21,9 +21,7 @@ namespace NoiseWalker
         /// 255 means uncapped; any smaller value limits each step in FilterValues.
         /// </summary>
         byte _iCapLayerDeviation = 255;
-        JObject _oJOFilterByJSON = JSONAki.JSONParseJObject(
-        "{\"Filter\": []}" +
-        "");
+        JObject _oJOFilterByJSON = JSONAki.JSONParseJObject("{\"Filter\": []}");
 
         #region Filter Control
 

@@ -139,7 +139,7 @@ namespace NoiseWalker
             // Rescales 0..255 into iMin..iMax. For example, with iMin 50 and iMax 150 the scale is
             // 100/255, so 255 maps to 150 and 0 maps to 50. Values outside 0..255 are clamped
             // later by FilterValues.
-            ic = Utility.MathRoundToInt(((double)ic / (double)255 * dMinMaxSpace * (double)255) + (double)iMin);
+            ic = Utility.MathRoundToInt((ic / 255.0 * dMinMaxSpace * 255) + iMin);
 
             return new RenderResponse(ic);
         }
@@ -149,8 +149,8 @@ namespace NoiseWalker
         /// </summary>
         public override void Prepare()
         {
-            dMinMaxSpace = (double)(iMax - iMin) / (double)255;
-            dMinMaxLost = (double)1 - dMinMaxSpace;
+            dMinMaxSpace = (iMax - iMin) / 255.0;
+            dMinMaxLost = 1 - dMinMaxSpace;
             _iXScaled = (float)iX / (float)iScaleX;
             _iYScaled = (float)iY / (float)iScaleY;
             _iZScaled = (float)iZ / (float)iScaleZ;

@@ -112,12 +112,12 @@ namespace NoiseWalker
         {
             Newtonsoft.Json.Linq.JObject oJObject = new Newtonsoft.Json.Linq.JObject();
             oJObject.Add("name", "layer_ballentry");
-            oJObject.Add("fEntryWidthOffset",(double)this.fEntryWidthOffset);
-            oJObject.Add("fEntryHeightOffset", (double)this.fEntryHeightOffset);
-            oJObject.Add("fEntryHeight", (double)this.fEntryHeight);
-            oJObject.Add("fEntryWidth", (double)this.fEntryWidth);
-            oJObject.Add("fEntry_StraightBottomWallLength", (double)this.fEntry_StraightBottomWallLength);
-            oJObject.Add("fAngleOfRamp", (double)this.fAngleOfRamp);
+            oJObject.Add("fEntryWidthOffset",this.fEntryWidthOffset);
+            oJObject.Add("fEntryHeightOffset", this.fEntryHeightOffset);
+            oJObject.Add("fEntryHeight", this.fEntryHeight);
+            oJObject.Add("fEntryWidth", this.fEntryWidth);
+            oJObject.Add("fEntry_StraightBottomWallLength", this.fEntry_StraightBottomWallLength);
+            oJObject.Add("fAngleOfRamp", this.fAngleOfRamp);
             oJObject.Add("iWallWidth", this.iWallWidth);
             oJObject.Add("iWidth", this.iWidth);
             oJObject.Add("iHeight", this.iHeight);
@@ -152,9 +152,9 @@ namespace NoiseWalker
             // within the entry; with iWidth 256 and fEntryWidth 0.25, iX runs from 0 to 64.
             double fPX = (fX - this.fEntryWidthOffset) / this.fEntryWidth;
             double fPY = (fY - this.fEntryHeightOffset) / this.fEntryHeight;
-            int iX = (int)Math.Round((double)this.fEntryWidth * (double)this.iWidth * fPX, 0);
-            int iY = (int)Math.Round((double)this.fEntryHeight * (double)this.iHeight * fPY, 0);
-            double fAngle = Utility.DegreeToRadian((double)this.fAngleOfRamp);
+            int iX = (int)Math.Round(this.fEntryWidth * this.iWidth * fPX, 0);
+            int iY = (int)Math.Round(this.fEntryHeight * this.iHeight * fPY, 0);
+            double fAngle = Utility.DegreeToRadian(this.fAngleOfRamp);
             switch (this.enumEntry)
             {
                 case BallEntryStyle.Straight:
@@ -175,7 +175,7 @@ namespace NoiseWalker
                     double fProtrusion = Math.Sin(fAngle) * (double)iY / Math.Sin(1.57079633d - fAngle);
                     // Right wall mirrors the left, measured from the entry's right edge with the
                     // distance to the entry bottom, so the funnel narrows toward the top.
-                    double fIndention = (double)this.fEntryWidth * (double)this.iWidth - Math.Sin((double)fAngle) * (double)(this.fEntryHeight * iHeight - (double)iY) / Math.Sin(1.57079633d - fAngle);
+                    double fIndention = this.fEntryWidth * this.iWidth - Math.Sin(fAngle) * (double)(this.fEntryHeight * iHeight - (double)iY) / Math.Sin(1.57079633d - fAngle);
 
                     // Order matters: the outside of each slanted edge is cut before its wall band
                     // is drawn. A pixel exactly on a boundary matches no strict test and falls

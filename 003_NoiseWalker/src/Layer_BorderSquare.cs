@@ -131,8 +131,8 @@ namespace NoiseWalker
         {
             JObject oJObject = new JObject();
             oJObject.Add("name", "layer_bordersquare");
-            oJObject.Add("fBorderSolid", (double)this.fBorderSolid);
-            oJObject.Add("fBorderGradiant", (double)this.fBorderGradiant);
+            oJObject.Add("fBorderSolid", this.fBorderSolid);
+            oJObject.Add("fBorderGradiant", this.fBorderGradiant);
             switch (this.enumBorder)
             {
                 case BorderType.Square:
@@ -156,8 +156,8 @@ namespace NoiseWalker
                     oJObject.Add("enumBorderWidth","Widest");
                     break;
             }
-            oJObject.Add("iWidth", (int)this.iWidth);
-            oJObject.Add("iHeight", (int)this.iHeight);
+            oJObject.Add("iWidth", this.iWidth);
+            oJObject.Add("iHeight", this.iHeight);
             return oJObject;
         }
 

@@ -106,9 +106,9 @@ namespace NoiseWalker
 			oReturn.Add("name", "layer_fromimage");
 			oReturn.Add("iTop", iTop);
 			oReturn.Add("iLeft", iLeft);
-			oReturn.Add("fStretchRatioX", (Double)fStretchRatioX);
-			oReturn.Add("fStretchRatioY", (Double)fStretchRatioY);
-			oReturn.Add("dRedPercent", (Double)dRedPercent);
+			oReturn.Add("fStretchRatioX", fStretchRatioX);
+			oReturn.Add("fStretchRatioY", fStretchRatioY);
+			oReturn.Add("dRedPercent", dRedPercent);
 			oReturn.Add("sImageFile", sImageFile);
 			if (sImageFileDark.Length > 0) oReturn.Add("sImageFileDark", sImageFileDark);
 			if (sImageFileLight.Length > 0) oReturn.Add("sImageFileLight", sImageFileLight);

@@ -38,10 +38,8 @@ namespace NoiseWalker
 		}
 
 		public override void Prepare() {
-			Int32 i = 0;
 			foreach (Layer oLayer in oaLayer) {
 				oLayer.Prepare();
-				i++;
 			}
 		}
 

@@ -184,9 +184,9 @@ namespace NoiseWalker
             oReturn.Add("iHeightPlus", (int)iHeightPlus);
             oReturn.Add("iOffsetX", iOffsetX);
             oReturn.Add("iOffsetY", iOffsetY);
-            oReturn.Add("iScaleX", (float)iScaleX);
-            oReturn.Add("iScaleY", (float)iScaleY);
-            oReturn.Add("iScaleZ", (float)iScaleZ);
+            oReturn.Add("iScaleX", iScaleX);
+            oReturn.Add("iScaleY", iScaleY);
+            oReturn.Add("iScaleZ", iScaleZ);
             oReturn.Add("iZ", iZ);
             oReturn.Add("iMax", iMax);
             oReturn.Add("iMin", iMin);
@@ -216,7 +216,7 @@ namespace NoiseWalker
         {
             dMinMaxSpace = (iMax - iMin) / 255.0;
 
-            _iZScaled = iZ / (float)iScaleZ;
+            _iZScaled = iZ / iScaleZ;
 
             if (Core.bLayerSeedRandom)
                 iSeed = Core.rng.Next(0, int.MaxValue);

@@ -48,7 +48,7 @@ namespace NoiseWalker
         {
             JObject JO = new JObject();
             JO.Add("name", GetType().Name);
-            JO.Add("dSlope", (double)dSlope);
+            JO.Add("dSlope", dSlope);
             JO.Add("iOffset", iOffset);
             JO.Add("VariableName", sVariableName);
             return JO;

@@ -70,8 +70,8 @@ namespace NoiseWalker
             JO.Add("name", GetType().Name);
             JO.Add("iFrameOffset", iFrameOffset);
             JO.Add("iCycleDuration", iCycleDuration);
-            JO.Add("dAmplitude", (double)dAmplitude);
-            JO.Add("dAmplitudeOffset", (double)dAmplitudeOffset);
+            JO.Add("dAmplitude", dAmplitude);
+            JO.Add("dAmplitudeOffset", dAmplitudeOffset);
             JO.Add("VariableName", sVariableName);
             return JO;
         }

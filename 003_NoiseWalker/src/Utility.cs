@@ -126,7 +126,7 @@ namespace NoiseWalker
             {
             if (iValue < iTransparentDown)
                 {
-                return Color.Transparent; ;
+                return Color.Transparent;
                 }
             if (cola.Count == 1)
                 {
@@ -190,11 +190,11 @@ namespace NoiseWalker
                 {
                 for (cb = 0; cb < iCount; cb++)
                     {
-                    fHue = (float)r.Next(0, 360) + (float)r.Next(0, 1000) / (float)1000;
+                    fHue = r.Next(0, 360) + r.Next(0, 1000) / 1000f;
                     // Saturation is kept at 0.5 or more and brightness at 0.25 or more, so random
                     // colours are never washed out or near black.
-                    fSat = (float)(r.Next(500, 1001)) / (float)1000;
-                    fBri = (float)(r.Next(250, 1001)) / (float)1000;
+                    fSat = r.Next(500, 1001) / 1000f;
+                    fBri = r.Next(250, 1001) / 1000f;
                     cola.Add(FromAhsb(255, fHue, fSat, fBri));
                     }
                 return cola;
@@ -204,9 +204,9 @@ namespace NoiseWalker
                 //Pick a single theme shingle item to change
                 int iItem = r.Next(1, 4);
                 //1 = Hue, 2 = Saturation, 3 = Brightness
-                fHue = (float)r.Next(0, 360) + (float)r.Next(0, 1000) / (float)1000;
-                fSat = (float)(r.Next(500, 1001)) / (float)1000;
-                fBri = (float)(r.Next(250, 1001)) / (float)1000;
+                fHue = r.Next(0, 360) + r.Next(0, 1000) / 1000f;
+                fSat = r.Next(500, 1001) / 1000f;
+                fBri = r.Next(250, 1001) / 1000f;
 
                 // The first colour is already shifted, so the starting values themselves never
                 // appear in the palette.
@@ -446,7 +446,6 @@ namespace NoiseWalker
             // from two instants.
             DateTime positiveNow = new DateTime(DateTime.UtcNow.Year, DateTime.UtcNow.Month, DateTime.UtcNow.Day, DateTime.UtcNow.Hour, DateTime.UtcNow.Minute, DateTime.UtcNow.Second, DateTime.UtcNow.Millisecond);
             TimeSpan positiveSpan = positiveNow - positiveStart; //Should always be positive!
-            double dMillisecondsToday = positiveSpan.TotalMilliseconds;
             long lDivide = (long) Math.Floor(positiveSpan.TotalMilliseconds);
 
             Math.DivRem(lDivide, 4294967294, out lDivide);
@@ -545,7 +544,7 @@ namespace NoiseWalker
                     }
                 }
 
-            return (sTemp);
+            return sTemp;
             }
 
         public static decimal GetObjectDecimalValue(object oValue)
@@ -606,8 +605,7 @@ namespace NoiseWalker
 
         public static string GetObjectStringValue(object oValue)
             {
-            string sTemp = Convert.ToString(oValue);
-            return sTemp;
+            return Convert.ToString(oValue);
             }
 
         public static byte GetObjectByteValue(object oValue)
@@ -879,14 +877,14 @@ namespace NoiseWalker
 
                 case "half":
                     // 127.5 rounds to 128 under banker's rounding, because 128 is even.
-                    return (int)NoiseWalker.Utility.MathRoundToInt(255 * 0.5);
+                    return MathRoundToInt(255 * 0.5);
 
                 default:
-                    double d = NoiseWalker.Utility.GetObjectDoubleValue(sValue);
+                    double d = GetObjectDoubleValue(sValue);
                     if (d > 0 && d <= 1)
-                        return NoiseWalker.Utility.MathRoundToInt(255 * d);
+                        return MathRoundToInt(255 * d);
                     else
-                        return NoiseWalker.Utility.MathRoundToInt(d);
+                        return MathRoundToInt(d);
                 }
             }
 
