@@ -202,7 +202,7 @@ namespace NoiseWalker
         {
             // The message is logged and the same text is thrown, so a layer without a delegate
             // fails before rendering.
-            if (deleRender == null) { Debug.Log(0f, "Layer.DelegatesCheck", Debug.DebugInfo.None, this.ToString() + " failed to assign a Render Delegate. This prevents the layer from working correctly."); throw new Exception(this.ToString() + " failed to assign a Render Delegate. This prevents the layer from working correctly.");  }
+            if (deleRender == null) { Debug.Log(DebugLevel.Error, "Layer.DelegatesCheck", Debug.DebugInfo.None, this.ToString() + " failed to assign a Render Delegate. This prevents the layer from working correctly."); throw new Exception(this.ToString() + " failed to assign a Render Delegate. This prevents the layer from working correctly.");  }
         }
 
         public int CompareTo(Layer oOtherLayer) { return GetType().Name.CompareTo(oOtherLayer.GetType().Name); }

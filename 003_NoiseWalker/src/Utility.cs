@@ -71,7 +71,7 @@ namespace NoiseWalker
 
     public class Utility
         {
-        public static float fDebugLevel = 3f;
+        public static float fDebugLevel = DebugLevel.Detailed;
 
         public enum DebugInfo
             {
@@ -415,23 +415,23 @@ namespace NoiseWalker
             {
             // The clamp is done on the double before the cast, so values outside the int range
             // saturate rather than wrap. NaN still casts to an undefined int.
-            return (int)Utility.MathClamp(Math.Floor(fValue), -2147483648, 2147483647);
+            return (int)Utility.MathClamp(Math.Floor(fValue), int.MinValue, int.MaxValue);
             }
 
         public static int MathFloorToInt(double dValue)
             {
-            return (int)Utility.MathClamp(Math.Floor(dValue), -2147483648, 2147483647);
+            return (int)Utility.MathClamp(Math.Floor(dValue), int.MinValue, int.MaxValue);
             }
 
         public static int MathRoundToInt(float fValue)
             {
             // Math.Round uses banker's rounding, so 2.5 rounds to 2 and 3.5 to 4.
-            return (int)Utility.MathClamp(Math.Round(fValue), -2147483648, 2147483647);
+            return (int)Utility.MathClamp(Math.Round(fValue), int.MinValue, int.MaxValue);
             }
 
         public static int MathRoundToInt(double dValue)
             {
-            return (int)Utility.MathClamp(Math.Round(dValue), -2147483648, 2147483647);
+            return (int)Utility.MathClamp(Math.Round(dValue), int.MinValue, int.MaxValue);
             }
 
         /// <summary>
@@ -449,7 +449,7 @@ namespace NoiseWalker
             long lDivide = (long) Math.Floor(positiveSpan.TotalMilliseconds);
 
             Math.DivRem(lDivide, 4294967294, out lDivide);
-            lDivide -=2147483647;
+            lDivide -= int.MaxValue;
 
             return (int) lDivide;
             }
@@ -849,7 +849,7 @@ namespace NoiseWalker
 
             sb.Append("Setting not found: ");
             sb.Append(ssSettings);
-            Debug.Log(3, "JSON Setting", sb.ToString());
+            Debug.Log(DebugLevel.Detailed, "JSON Setting", sb.ToString());
             return string.Empty;
             }
 
