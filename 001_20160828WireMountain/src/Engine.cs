@@ -189,7 +189,7 @@ namespace _2016._08._28.WireMountain
                 Stopwatch sw = new Stopwatch ();
                 sw.Start ();
                 if (CallBack != null) sw_Callback.Start ();
-                string oFileName = "Waves_" + TimeAki.GetDateTimeNow_FileNameFormat ();
+                string sFileName = "Waves_" + TimeAki.GetDateTimeNow_FileNameFormat ();
                 Noise oNoise = new Noise ();
                 // A fresh canvas is made at scale 1, so cell coordinates are pixel coordinates.
                 oImage = new DrawImage (iImageWidth, iImageHeight, 1, colorBackground);
@@ -266,7 +266,7 @@ namespace _2016._08._28.WireMountain
                     }
                     // Each saved file contains every row drawn so far, not only the current row.
                     if (bSaveEachRow)
-                        oImage.bmp.Save (oFileName + "_row_" + iRow + ".png", System.Drawing.Imaging.ImageFormat.Png);
+                        oImage.bmp.Save (sFileName + "_row_" + iRow + ".png", System.Drawing.Imaging.ImageFormat.Png);
                 }
                 sw.Stop ();
                 sbDebugInfo.Append ("Generate time elapsed: " + TimeAki.GetTimeSinceFormatted (sw.Elapsed));

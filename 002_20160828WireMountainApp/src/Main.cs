@@ -588,7 +588,7 @@ namespace _2016._08._28.WireMountainApp
                     return;
                 }
 
-            JObject sInsert = new JObject();
+            JObject joInsert = new JObject();
             JArray jaColors = new JArray();
 
             // The hex strings shown in the list are saved, and they mirror coloraMountain.
@@ -596,10 +596,10 @@ namespace _2016._08._28.WireMountainApp
                 jaColors.Add(oColor.ToString());
 
 
-            sInsert["Name"] = sSaveName;
-            sInsert["Colors"] = jaColors;
+            joInsert["Name"] = sSaveName;
+            joInsert["Colors"] = jaColors;
 
-            oJAColorGroup.Add(sInsert);
+            oJAColorGroup.Add(joInsert);
 
             ddlCore_ColorPresets.Items.Add(sSaveName);
             ddlCore_ColorPresets.SelectedItem = sSaveName;

@@ -195,7 +195,7 @@ namespace NoiseWalker
         }
         public abstract void Prepare();
         public abstract void Dismiss();
-        public abstract void ReadSetting(JObject sJSON);
+        public abstract void ReadSetting(JObject oJObject);
         public abstract JObject ExportSetting();
         public abstract void AnimationFrameStep(int iFrame);
         public void DelegatesCheck()

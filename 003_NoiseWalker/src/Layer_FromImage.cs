@@ -303,27 +303,27 @@ namespace NoiseWalker
 		/// 0.5 and a range of about 0 to 1.
 		/// </summary>
 		private Shift BrightnessToAllowed(Double dCurrent, Color oColor, FilterAllows eAllows) {
-			Shift dReturn = new Shift();
-			dReturn.dAlpha = (Double)oColor.A / 255.0;
-			dReturn.dMax = dCurrent + dReturn.dAlpha;
-			dReturn.dMin = dCurrent - dReturn.dAlpha;
+			Shift oReturn = new Shift();
+			oReturn.dAlpha = (Double)oColor.A / 255.0;
+			oReturn.dMax = dCurrent + oReturn.dAlpha;
+			oReturn.dMin = dCurrent - oReturn.dAlpha;
 			switch (eAllows) {
 				case FilterAllows.Any: {
 					// Brightness 0 shifts by +1, brightness 1 by -1, and 0.5 leaves it unchanged.
-					dReturn.dShift = 1.0 - ((Double)oColor.GetBrightness() * 2.0);
-					dReturn.dTarget = dCurrent + dReturn.dShift;
+					oReturn.dShift = 1.0 - ((Double)oColor.GetBrightness() * 2.0);
+					oReturn.dTarget = dCurrent + oReturn.dShift;
 				} break;
 				case FilterAllows.Darken: {
 					// Darken and lighten both invert the mask: a black pixel targets 1.0 and a
 					// white one 0.0.
-					dReturn.dTarget = (1.0f - oColor.GetBrightness());
+					oReturn.dTarget = (1.0f - oColor.GetBrightness());
 				} break;
 				case FilterAllows.Lighten: {
-					dReturn.dTarget = (1.0f - oColor.GetBrightness());
+					oReturn.dTarget = (1.0f - oColor.GetBrightness());
 				} break;
 			}
-			dReturn.dTarget = dReturn.MathClamp();
-			return dReturn;
+			oReturn.dTarget = oReturn.MathClamp();
+			return oReturn;
 		}
 
 		/// <summary>

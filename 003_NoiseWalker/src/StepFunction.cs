@@ -13,7 +13,7 @@ namespace NoiseWalker
     {
         public string sVariableName = string.Empty;
         public abstract double Step(int iFrame, double dPreviousFrameValue = 0);
-        public abstract void ReadSetting(JObject sJSON);
+        public abstract void ReadSetting(JObject oJObject);
         public abstract JObject ExportSetting();
         public int CompareTo(StepFunction oOtherFunction) { return GetType().Name.CompareTo(oOtherFunction.GetType().Name); }
         public static StepFunction[] GetAllStepFunction() { return ReflectiveEnumerator.GetEnumerableOfType<StepFunction>().ToArray(); }
@@ -26,32 +26,32 @@ namespace NoiseWalker
                 if (x.GetType().Name.ToLower() == sName.ToLower()) return x;
             return null;
         }
-        public static JArray ExportSettings(List<StepFunction> oaIF) {
+        public static JArray ExportSettings(List<StepFunction> oaStepFunction) {
             JArray JA = new JArray();
-            foreach (StepFunction SF in oaIF) JA.Add(SF.ExportSetting());
+            foreach (StepFunction SF in oaStepFunction) JA.Add(SF.ExportSetting());
             return JA;
         }
         public static List<StepFunction> ReadSettings(JArray oJA)
         {
-            List<StepFunction> oaStepFunction_Except = new List<StepFunction>();
+            List<StepFunction> oaStepFunction = new List<StepFunction>();
             foreach (JObject JO in oJA)
             {
-                oaStepFunction_Except.Add(ReadSetting_Static(JO));
+                oaStepFunction.Add(ReadSetting_Static(JO));
             }
-            return oaStepFunction_Except;
+            return oaStepFunction;
         }
         /// <summary>
         /// Reads "Name" to pick the concrete type and then lets that type read its own fields. An
         /// entry with no name throws before any lookup, and one with an unknown name after it.
         /// </summary>
-        public static StepFunction ReadSetting_Static(JObject sJSON)
+        public static StepFunction ReadSetting_Static(JObject oJObject)
         {
             string sName = string.Empty;
-            sName = Utility.JSONGetFirstAvailableSetting(sJSON, "Name");
+            sName = Utility.JSONGetFirstAvailableSetting(oJObject, "Name");
             if (sName.Length == 0) { throw new Exception("StepFunction was asked to read a setting for an entry without a name."); }
             StepFunction SF = GetStepFunctionByName(sName);
             if (SF == null) { throw new Exception("StepFunction was asked to read a setting for an unknown name: " + sName); }
-            SF.ReadSetting(sJSON);
+            SF.ReadSetting(oJObject);
             return SF;
         }
         public override string ToString() { return ExportSetting().ToString(); }

@@ -37,12 +37,12 @@ namespace NoiseWalker
         /// <summary>
         /// Missing keys keep the constructor defaults.
         /// </summary>
-        public override void ReadSetting(JObject sJSON)
+        public override void ReadSetting(JObject oJObject)
         {
             string s = string.Empty;
-            s = Utility.JSONGetFirstAvailableSetting(sJSON, "dSlope|Slope"); if (s.Length != 0) dSlope = Utility.GetObjectDoubleValue(s);
-            s = Utility.JSONGetFirstAvailableSetting(sJSON, "iOffset|Offset"); if (s.Length != 0) iOffset = Utility.GetObjectIntValue(s);
-            s = Utility.JSONGetFirstAvailableSetting(sJSON, "sVariableName|VariableName"); if (s.Length != 0) sVariableName = Utility.GetObjectStringValue(s);
+            s = Utility.JSONGetFirstAvailableSetting(oJObject, "dSlope|Slope"); if (s.Length != 0) dSlope = Utility.GetObjectDoubleValue(s);
+            s = Utility.JSONGetFirstAvailableSetting(oJObject, "iOffset|Offset"); if (s.Length != 0) iOffset = Utility.GetObjectIntValue(s);
+            s = Utility.JSONGetFirstAvailableSetting(oJObject, "sVariableName|VariableName"); if (s.Length != 0) sVariableName = Utility.GetObjectStringValue(s);
         }
         public override JObject ExportSetting()
         {

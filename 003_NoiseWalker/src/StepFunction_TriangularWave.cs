@@ -52,18 +52,18 @@ namespace NoiseWalker
         /// <summary>
         /// Missing keys leave the current values unchanged.
         /// </summary>
-        public override void ReadSetting(JObject sJSON)
+        public override void ReadSetting(JObject oJObject)
         {
             string s = string.Empty;
-            s = Utility.JSONGetFirstAvailableSetting(sJSON, "iFrameOffset|FrameOffset");
+            s = Utility.JSONGetFirstAvailableSetting(oJObject, "iFrameOffset|FrameOffset");
             if (s.Length != 0) iFrameOffset = Utility.GetObjectIntValue(s);
-            s = Utility.JSONGetFirstAvailableSetting(sJSON, "iCycleDuration|CycleDuration");
+            s = Utility.JSONGetFirstAvailableSetting(oJObject, "iCycleDuration|CycleDuration");
             if (s.Length != 0) iCycleDuration = Utility.GetObjectIntValue(s);
-            s = Utility.JSONGetFirstAvailableSetting(sJSON, "dAmplitude|Amplitude");
+            s = Utility.JSONGetFirstAvailableSetting(oJObject, "dAmplitude|Amplitude");
             if (s.Length != 0) dAmplitude = Utility.GetObjectDoubleValue(s);
-            s = Utility.JSONGetFirstAvailableSetting(sJSON, "dAmplitudeOffset|AmplitudeOffset");
+            s = Utility.JSONGetFirstAvailableSetting(oJObject, "dAmplitudeOffset|AmplitudeOffset");
             if (s.Length != 0) dAmplitudeOffset = Utility.GetObjectDoubleValue(s);
-            s = Utility.JSONGetFirstAvailableSetting(sJSON, "sVariableName|VariableName");
+            s = Utility.JSONGetFirstAvailableSetting(oJObject, "sVariableName|VariableName");
             if (s.Length != 0) sVariableName = Utility.GetObjectStringValue(s);
         }
         public override JObject ExportSetting()

@@ -627,8 +627,8 @@ namespace NoiseWalker
             if (sInput.Length == 0)
                 return bHackBack;
 
-            Regex firstNameCheck = new Regex("^[a-zA-Z0-9 _]+$");
-            return firstNameCheck.IsMatch(sInput);            
+            Regex alphaNumericSpaceCheck = new Regex("^[a-zA-Z0-9 _]+$");
+            return alphaNumericSpaceCheck.IsMatch(sInput);            
             }
 
         public static bool HasNoExcapes(string sInput)
@@ -639,8 +639,8 @@ namespace NoiseWalker
                 return bHackBack;
 
             // True only when none of the listed characters or sequences appears.
-            Regex firstNameCheck = new Regex("[;'\\/]|--|xp_");
-            return !firstNameCheck.IsMatch(sInput);
+            Regex escapeCheck = new Regex("[;'\\/]|--|xp_");
+            return !escapeCheck.IsMatch(sInput);
             }
 
         /// <summary>
