@@ -138,14 +138,14 @@ namespace NoiseWalker
 
             // Right and bottom edges of the entry as fractions of the image, e.g. width 0.25 plus
             // offset 0.1 gives a right edge at 0.35.
-            double fT = this.fEntryWidth + this.fEntryWidthOffset;
-            double fV = this.fEntryHeight + this.fEntryHeightOffset;
+            double fEntryRight = this.fEntryWidth + this.fEntryWidthOffset;
+            double fEntryBottom = this.fEntryHeight + this.fEntryHeightOffset;
             double fX = (double)oPoint.iX / (double)this.iWidth;
             double fY = (double)oPoint.iY / (double)this.iHeight;
 
             // Non-short-circuit ORs; all four tests are cheap comparisons, so the result is the
             // same as with ||.
-            if (fY < this.fEntryHeightOffset | fY > fV | fX < this.fEntryWidthOffset | fX > fT)
+            if (fY < this.fEntryHeightOffset | fY > fEntryBottom | fX < this.fEntryWidthOffset | fX > fEntryRight)
                 return new RenderResponse(false);
 
             // Position inside the entry from 0 to 1 on each axis, then scaled back to pixels
