@@ -627,10 +627,9 @@ namespace NoiseWalker {
         /// </summary>
         public static Newtonsoft.Json.Linq.JObject ExportLayer(Layer oLayer)
         {
-            Newtonsoft.Json.Linq.JObject oJOLayer = new Newtonsoft.Json.Linq.JObject();
             // The layer's own settings come first. The shared filter fields are added to the
             // same object afterwards.
-            oJOLayer = oLayer.ExportSetting();
+            Newtonsoft.Json.Linq.JObject oJOLayer = oLayer.ExportSetting();
             switch (oLayer.enumAllows)
             {
                 case Layer.FilterAllows.Any:
