@@ -95,9 +95,9 @@ namespace _2016._08._28.WireMountainApp
 
                 StringBuilder sbProgress = new StringBuilder();
                 sbProgress.Append("Creating Image: ");
-                // iRow arrives zero-based and is made one-based here. Example: iRows 20, row 4
-                // becomes 5, iWidth 300, iImageWidth 1200 gives (0.25 + 0.05) * 100 = 30%.
-                double dProgress = ((((double) iRow)/((double) oEngine.iRows )) + (((double) iWidth)/((double)oEngine.iImageWidth)/iRow)) * 100;
+                // iRow arrives zero-based and is made one-based here: the rows done plus the part of
+                // the current row, as in UpdateImage's callback.
+                double dProgress = ((((double) iRow - 1)/((double) oEngine.iRows )) + (((double) iWidth)/((double)oEngine.iImageWidth)/oEngine.iRows)) * 100;
                 sbProgress.Append(" ");
                 sbProgress.Append(Math.Round(dProgress,3));
                 sbProgress.Append("%");
